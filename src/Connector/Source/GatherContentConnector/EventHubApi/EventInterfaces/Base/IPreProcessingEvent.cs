@@ -1,0 +1,11 @@
+using GatherContentConnector.Interfaces;
+using Telerik.Sitefinity.Model;
+using Telerik.Sitefinity.Services.Events;
+
+namespace GatherContentConnector.EventHubApi.EventInterfaces.Base
+{
+    public interface IPreProcessingEvent : IBaseGCEvent
+    {
+        bool Cancel { get; set; }
+    }
+}

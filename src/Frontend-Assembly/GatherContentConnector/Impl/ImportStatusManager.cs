@@ -1,0 +1,32 @@
+using System;
+
+namespace GatherContentConnector.Impl
+{
+    public static class ImportStatusManager
+    {
+        public static string CurrentAction { get; set; }
+        public static bool IsImportInProgress { get; set; }
+        public static string ImpportName { get; set; }
+        public static bool Success { get; set; }
+
+        /// <summary>
+        /// Call before import of resource
+        /// </summary>
+        public static void BeginImport()
+        {
+            IsImportInProgress = true;
+            ImpportName = string.Format("Import {0}", DateTime.Now);
+            Success = true;
+        }
+
+        /// <summary>
+        /// Call after import of resource
+        /// </summary>
+        public static void EndImport()
+        {
+            IsImportInProgress = false;
+            ImpportName = string.Empty;
+            CurrentAction = string.Empty;
+        }
+    }
+}

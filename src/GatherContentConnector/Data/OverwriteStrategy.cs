@@ -1,0 +1,11 @@
+namespace GatherContentConnector.Data
+{
+    public enum OverwriteStrategy
+    {
+        None,
+        Skip,
+        Overwrite,
+        FillEmptyFields,
+        StoreInHive
+    }
+}

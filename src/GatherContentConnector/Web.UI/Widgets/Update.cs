@@ -1,0 +1,50 @@
+using System;
+using System.Web.UI.WebControls;
+using Telerik.Sitefinity.Web.UI;
+
+namespace GatherContentConnector.Web.UI.Widgets
+{
+    public class Update : SimpleView
+    {
+        private readonly string layoutTemplatePath =
+            String.Format("{0}GatherContentConnector.Web.UI.Widgets.Update.ascx", "~/GatherContent/");
+
+        public override string LayoutTemplatePath
+        {
+            get
+            {
+                return this.layoutTemplatePath;
+            }
+            set
+            {
+                base.LayoutTemplatePath = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets the name of the layout template.
+        /// </summary>
+        /// <value>The name of the layout template.</value>
+        protected override string LayoutTemplateName
+        {
+            get { return null; }
+        }
+
+        protected virtual HiddenField HdnServicePath
+        {
+            get
+            {
+                return this.Container.GetControl<HiddenField>("hdnServicePath", true);
+            }
+        }
+
+        /// <summary>
+        /// Initializes the controls.
+        /// </summary>
+        /// <param name="container">The container.</param>
+        protected override void InitializeControls(GenericContainer container)
+        {
+            this.HdnServicePath.Value = "/restapi/gathercontent/";
+        }
+    }
+}
