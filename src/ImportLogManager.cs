@@ -7,21 +7,15 @@ using Telerik.Sitefinity.Abstractions;
 using Telerik.Sitefinity.Configuration;
 using Telerik.Sitefinity.Data;
 using Telerik.Sitefinity.Model;
-using Telerik.Sitefinity.Publishing;
-using Telerik.Sitefinity.Publishing.Model;
 using Telerik.Sitefinity.Pages;
-using Telerik.Sitefinity.Pages.Configuration;
 using Telerik.Sitefinity.Pages.Model;
 using Telerik.Sitefinity.Services;
 using Telerik.Sitefinity.GenericContent.Model;
 using Telerik.Sitefinity.Taxonomies.Model;
-using Telerik.Sitefinity.ContentVersioning;
 using System.Linq.Expressions;
 using GatherContent.API.Models;
 using GatherContentConnector.Web.Services.Model;
-using GatherContentConnector.Enumerations;
 using Telerik.Sitefinity.Security;
-using Telerik.Sitefinity.ContentVersioning.Data;
 using GatherContentConnector.Web.Services;
 
 namespace GatherContentConnector.Data

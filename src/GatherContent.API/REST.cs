@@ -22,7 +22,7 @@ namespace GatherContent.API
         private Dictionary<string, string> _cachedRequests = new Dictionary<string, string>();
 
 
-        private const string url = "https://api.gathercontent.com";
+        private readonly string url = Telerik.Sitefinity.Configuration.Config.Get<GatherContentConnector.Configuration.GatherContentConfig>().GatherContentUrl;
 
         public REST(string _username, string _api_key, string cacheKey = "")
         {

@@ -9,11 +9,8 @@ using Telerik.Sitefinity.Data;
 using Telerik.Sitefinity.Data.ContentLinks;
 using Telerik.Sitefinity.Data.Linq;
 using Telerik.Sitefinity.Model;
-using Telerik.Sitefinity.Publishing;
 using Telerik.Sitefinity.GenericContent.Model;
 using Telerik.Sitefinity.Taxonomies.Model;
-using Telerik.Sitefinity.Data.Linq.Dynamic;
-using Telerik.Sitefinity.ContentVersioning;
 using Telerik.OpenAccess.Metadata;
 
 namespace GatherContentConnector.Data.OpenAccess

@@ -11,7 +11,6 @@ using GatherContentConnector.Impl;
 using GatherContentConnector.Interfaces;
 using Newtonsoft.Json;
 using ServiceStack;
-using ServiceStack.Text;
 using Telerik.Sitefinity.Abstractions;
 using Telerik.Sitefinity.Configuration;
 using Telerik.Sitefinity.Configuration.Web;
@@ -26,16 +25,10 @@ using Telerik.Sitefinity.Services;
 using Telerik.Sitefinity.Utilities.TypeConverters;
 using Telerik.Sitefinity.Web;
 using Telerik.Sitefinity.Modules.Pages;
-using Telerik.Sitefinity.DynamicTypes.Model;
-using Telerik.Sitefinity.Mvc.ModelBinders;
-using GatherContentConnector.Impl.Importer;
 using GatherContentConnector.Models;
-using GatherContentConnector.Impl.Exceptions;
 using System.Web.UI;
 using GatherContentConnector.Web.Services.Model;
-using Telerik.Sitefinity.Services.Fulltext;
 using Telerik.Sitefinity.Model;
-using Telerik.Sitefinity.DynamicTypes;
 
 namespace GatherContentConnector.Web.Services
 {
@@ -214,7 +207,6 @@ namespace GatherContentConnector.Web.Services
                     {
                         ImportStatusManager.BeginImport();
 
-                        importId = Guid.NewGuid();
                         var config = Config.Get<GatherContentConfig>();
                         REST client = new REST(config.GatherContentUser, config.GatherContentApiKey, CurrentUserId.ToString());
 

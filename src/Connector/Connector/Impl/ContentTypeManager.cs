@@ -1,7 +1,5 @@
 using GatherContentConnector.Configuration;
-using GatherContentConnector.Helpers;
 using GatherContentConnector.Interfaces;
-using GatherContentConnector.Listeners;
 using GatherContentConnector.Web.Services.Model;
 using ServiceStack;
 using System;
@@ -18,13 +16,8 @@ using Telerik.Sitefinity.DynamicModules.Builder;
 using Telerik.Sitefinity.DynamicModules.Builder.Model;
 using Telerik.Sitefinity.Model;
 using Telerik.Sitefinity.Modules.Pages;
-using Telerik.Sitefinity.Modules.Pages.Configuration;
-using Telerik.Sitefinity.Modules.Pages.ContentRelations;
-using Telerik.Sitefinity.Modules.Pages.Thumbnails;
 using Telerik.Sitefinity.Pages.Model;
-using Telerik.Sitefinity.Personalization.Web.Services.Model;
 using Telerik.Sitefinity.Services;
-using Telerik.Sitefinity.Utilities.Search;
 using Telerik.Sitefinity.Utilities.TypeConverters;
 
 namespace GatherContentConnector.Impl

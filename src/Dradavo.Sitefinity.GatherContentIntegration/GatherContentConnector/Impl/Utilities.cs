@@ -16,7 +16,6 @@ using Telerik.Sitefinity.Libraries.Model;
 using Telerik.Sitefinity.Model;
 using Telerik.Sitefinity.Multisite;
 using Telerik.Sitefinity.Multisite.Model;
-using Telerik.Sitefinity.Resources;
 using Telerik.Sitefinity.Localization;
 using Telerik.Sitefinity.Workflow;
 using Telerik.Sitefinity.Lists.Model;
@@ -24,23 +23,17 @@ using Telerik.Sitefinity.Metadata.Model;
 using Telerik.Sitefinity.Modules.Libraries;
 using Telerik.Sitefinity.Modules.Libraries.Configuration;
 using Telerik.Sitefinity.Modules.Pages;
-using Telerik.Sitefinity.Multisite.Configuration;
 using Telerik.Sitefinity.Pages.Model;
 using Telerik.Sitefinity.Services;
 using Telerik.Sitefinity.Utilities.TypeConverters;
 using System.Net.Http;
-using Telerik.Sitefinity.Localization.UrlLocalization;
-using Telerik.Sitefinity.Metadata.Config;
 using Telerik.Sitefinity.DynamicModules.Builder;
 using Telerik.Sitefinity.DynamicModules;
 using GatherContent.API.Models;
 using GatherContentConnector.Configuration;
 using GatherContentConnector.Interfaces;
-using GatherContentConnector.Importers;
-using GatherContentConnector.Enums;
 using GatherContentConnector.Models;
 using System.Dynamic;
-using Telerik.Sitefinity.Modules.Pages.Configuration;
 using GatherContentConnector.Web.Services.Model;
 using GatherContentConnector.Web.Services;
 using Telerik.Sitefinity.Data;
@@ -53,6 +46,11 @@ using Telerik.Sitefinity.Versioning.Serialization.Attributes;
 using GatherContent.API;
 using System.Threading;
 using Telerik.Sitefinity.GenericContent.Model;
+using Telerik.Sitefinity.DynamicModules.Builder.Model;
+using Telerik.Sitefinity.Events.Model;
+using Telerik.Sitefinity.Modules.Blogs;
+using Telerik.Sitefinity.Modules.Events;
+using Telerik.Sitefinity.Modules.Lists;
 
 namespace GatherContentConnector.Impl
 {
@@ -145,7 +143,7 @@ namespace GatherContentConnector.Impl
                             FriendlyName = !string.IsNullOrWhiteSpace(metaField.Title) ? metaField.Title : metaField.FieldName,
                             SitefinityType = metaField.MetaAttributes.FirstOrDefault((MetaFieldAttribute a) => a.Name == "UserFriendlyDataType").Value,
                             Identifier = metaField.FieldName,
-                            Choices = new List<KeyValuePair<string, string>>(),
+                            Choices = !string.IsNullOrWhiteSpace(metaField.Choices) ? ParseChoices(metaField.Choices) : new List<KeyValuePair<string, string>>(),
                             DecimalPlacesCount = !string.IsNullOrWhiteSpace(metaField.DBScale) ? int.Parse(metaField.DBScale) : 0,
                         };
 
@@ -340,6 +338,69 @@ namespace GatherContentConnector.Impl
 
                 return retVal;
             }
+        }
+
+        /// <summary>
+        /// Gets the items that can be the parent of an item of the given type: blogs for blog posts, calendars for events,
+        /// lists for list items, pages of the current site for pages, items of the parent type for a child dynamic type.
+        /// </summary>
+        /// <param name="type">The full name of the content type.</param>
+        /// <param name="provider">The provider of the parent items.</param>
+        /// <param name="skip">The count of items to skip.</param>
+        /// <param name="take">The count of items to take; all when 0.</param>
+        /// <returns>The parent items.</returns>
+        public static IEnumerable<ParentItemProxy> GetParentItems(string type, string provider, int skip, int take)
+        {
+            var typeName = type.Split(new[] { '_' }, StringSplitOptions.RemoveEmptyEntries).First();
+            IEnumerable<ParentItemProxy> items = new List<ParentItemProxy>();
+
+            if (typeName == typeof(BlogPost).FullName)
+            {
+                items = BlogsManager.GetManager(provider).GetBlogs().ToList().Select(b => new ParentItemProxy { Id = b.Id, Title = b.Title.ToString() });
+            }
+            else if (typeName == typeof(Event).FullName)
+            {
+                items = EventsManager.GetManager(provider).GetCalendars().ToList().Select(c => new ParentItemProxy { Id = c.Id, Title = c.Title.ToString() });
+            }
+            else if (typeName == typeof(ListItem).FullName)
+            {
+                items = ListsManager.GetManager(provider).GetLists().ToList().Select(l => new ParentItemProxy { Id = l.Id, Title = l.Title.ToString() });
+            }
+            else if (typeName == typeof(PageNode).FullName)
+            {
+                var rootNodeId = SystemManager.CurrentContext.CurrentSite.SiteMapRootNodeId;
+                items = PageManager.GetManager().GetPageNodes().Where(pn => pn.RootNodeId == rootNodeId && !pn.IsDeleted).ToList().Select(pn => new ParentItemProxy { Id = pn.Id, Title = pn.Title.ToString() });
+            }
+            else
+            {
+                var moduleType = GetDynamicModuleType(TypeResolutionService.ResolveType(typeName));
+                if (moduleType != null && moduleType.ParentModuleTypeId != Guid.Empty)
+                {
+                    var parentType = ModuleBuilderManager.GetManager().Provider.GetDynamicModuleTypes().First(t => t.Id == moduleType.ParentModuleTypeId);
+                    var parentClrType = TypeResolutionService.ResolveType(string.Format("{0}.{1}", parentType.TypeNamespace, parentType.TypeName));
+                    items = DynamicModuleManager.GetManager(provider).GetDataItems(parentClrType).Where(i => i.Status == ContentLifecycleStatus.Master).ToList()
+                        .Select(i => new ParentItemProxy { Id = i.Id, Title = ((IHasTitle)i).GetTitle() });
+                }
+            }
+
+            items = items.Skip(skip);
+            if (take > 0)
+            {
+                items = items.Take(take);
+            }
+
+            return items.ToList();
+        }
+
+        /// <summary>
+        /// Gets the module builder's dynamic-module type of a CLR type.
+        /// </summary>
+        /// <param name="type">The CLR type.</param>
+        /// <returns>The dynamic-module type, or null when the type is not a dynamic one.</returns>
+        internal static DynamicModuleType GetDynamicModuleType(Type type)
+        {
+            return ModuleBuilderManager.GetManager().Provider.GetDynamicModuleTypes()
+                .FirstOrDefault(t => t.TypeNamespace == type.Namespace && t.TypeName == type.Name);
         }
 
         public static IQueryable<PageTemplate> GetSfTemplatesBySite(PageManager manager, Guid siteId)

@@ -1,5 +1,3 @@
-using Telerik.Sitefinity.ContentLocations.Model;
-
 namespace GatherContentConnector.Versions
 {
     public class ConstantsVersion1_3_0_0

@@ -1,8 +1,6 @@
 using GatherContent.API.Models;
-using GatherContentConnector.Builders;
 using GatherContentConnector.Configuration;
 using GatherContentConnector.EventHubApi.Base;
-using GatherContentConnector.EventHubApi.EventInterfaces.EventArguments;
 using GatherContentConnector.Impl.PropertyTransformers;
 using GatherContentConnector.Models;
 using GatherContentConnector.Web.Services.Model;
@@ -22,11 +20,8 @@ using Telerik.Sitefinity.Localization;
 using Telerik.Sitefinity.Model;
 using Telerik.Sitefinity.Modules.GenericContent.Web.UI;
 using Telerik.Sitefinity.Modules.Libraries;
-using Telerik.Sitefinity.Modules.Libraries.DTO;
-using Telerik.Sitefinity.Modules.Libraries.Events;
 using Telerik.Sitefinity.Modules.Pages;
 using Telerik.Sitefinity.Pages.Model;
-using Telerik.Sitefinity.Security.Claims;
 using Telerik.Sitefinity.Services;
 using Telerik.Sitefinity.Taxonomies.Model;
 using Telerik.Sitefinity.Web.UI;
@@ -750,7 +745,7 @@ namespace GatherContentConnector.Impl.Importers
             
             value.Where(val => val != null).ToList().ForEach(val =>
             {
-                var mcId = Guid.Parse(val.ToString());
+                var mcId = ((IDataItem)((KeyValuePair<File, object>)val).Value).Id;
                 var gcMapping = this.Mapping.Mappings.Values.FirstOrDefault(v => v.SitefinityFieldName == sfFieldTypeInfo.Identifier);
                 if(this.GatherContentItem.Config.Any(c=>c.Elements.Any(item=>item.Name.Equals(gcMapping.GatherContentFieldId) && item.Type.Equals("files"))))
                 {
@@ -761,6 +756,49 @@ namespace GatherContentConnector.Impl.Importers
             });
 
             return finalHtmlString;
+        }
+
+        /// <summary>
+        /// Gets an uploaded media item in its live version once it is published, and points the id at that version.
+        /// </summary>
+        /// <param name="mediaItemId">The identifier of the uploaded media item.</param>
+        /// <returns>The media item to show in the page.</returns>
+        private Telerik.Sitefinity.Libraries.Model.MediaContent SaveFile(ref Guid mediaItemId)
+        {
+            var libManager = LibrariesManager.GetManager();
+            var mediaItem = (Telerik.Sitefinity.Libraries.Model.MediaContent)libManager.GetItemOrDefault(typeof(Telerik.Sitefinity.Libraries.Model.MediaContent), mediaItemId);
+            var liveItem = (Telerik.Sitefinity.Libraries.Model.MediaContent)libManager.Lifecycle.GetLive(mediaItem);
+
+            if (liveItem == null)
+            {
+                return mediaItem;
+            }
+
+            mediaItemId = liveItem.Id;
+            return liveItem;
+        }
+
+        /// <summary>
+        /// Gets the markup that shows a media item in a content block.
+        /// </summary>
+        /// <param name="mediaItem">The media item.</param>
+        /// <returns>An image, video or document link tag.</returns>
+        private string SetHtmlString(Telerik.Sitefinity.Libraries.Model.MediaContent mediaItem)
+        {
+            var title = HttpUtility.HtmlAttributeEncode(mediaItem.Title.ToString());
+
+            if (mediaItem is Telerik.Sitefinity.Libraries.Model.Image)
+            {
+                var sfref = string.Format("[images|{0}]{1}", LibrariesManager.GetManager().Provider.Name, mediaItem.Id);
+                return string.Format(IMAGE_HTML_TAG_STRING, mediaItem.MediaUrl, title, title, sfref);
+            }
+
+            if (mediaItem is Telerik.Sitefinity.Libraries.Model.Video)
+            {
+                return string.Format(VIDEO_HTML_TAG_STRING, mediaItem.MediaUrl);
+            }
+
+            return string.Format(DOCUMENT_HTML_TAG_STRING, mediaItem.MediaUrl, title);
         }
 
         private PageNode CreatePageNode(Item GCItem, Guid parentNodeId, Telerik.Sitefinity.Pages.Model.NodeType nodeType, PageNode node = null)

@@ -5,8 +5,6 @@ using GatherContentConnector.Data.OpenAccess;
 using Telerik.Sitefinity.Abstractions;
 using Telerik.Sitefinity.Configuration;
 using Telerik.Sitefinity.Localization;
-using Telerik.Sitefinity.Modules.GenericContent.Configuration;
-using Telerik.Sitefinity.Web.Configuration;
 
 namespace GatherContentConnector.Configuration
 {
@@ -112,7 +110,7 @@ namespace GatherContentConnector.Configuration
   /// <summary>
   /// Gets or sets the gather content api URL.
   /// </summary>
-  [ConfigurationProperty("gatherContentUrl")]
+  [ConfigurationProperty("gatherContentUrl", DefaultValue = "https://api.gathercontent.com")]
   public string GatherContentUrl
   {
    get

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using GatherContent.API;
+using GatherContent.API.Models;
 using GatherContentConnector.Web.Services;
 using Telerik.Sitefinity.Configuration;
 using GatherContentConnector.Web.Services.Model;

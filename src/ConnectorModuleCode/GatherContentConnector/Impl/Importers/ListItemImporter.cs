@@ -1,6 +1,5 @@
 namespace GatherContentConnector.Impl.Importers
 {
-    using Subscribers;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -13,7 +12,6 @@ namespace GatherContentConnector.Impl.Importers
     using Telerik.Sitefinity.Localization;
     using Telerik.Sitefinity.Modules.Lists;
     using Telerik.Sitefinity.Modules.Taxonomies;
-    using Telerik.Sitefinity.Security.Model;
     using Telerik.Sitefinity.Taxonomies;
     using Telerik.Sitefinity.Taxonomies.Model;
     using Web.Services.Model;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using GatherContentConnector.Sitefinity;
 using GatherContentConnector.Web.Services.Model;
 using Telerik.Sitefinity.Abstractions;
 using Telerik.Sitefinity.DynamicModules.Builder.Model;
@@ -12,10 +11,9 @@ using Telerik.Sitefinity.Lifecycle;
 using Telerik.Sitefinity.Localization;
 using Telerik.Sitefinity.Modules.News;
 using Telerik.Sitefinity.Modules.Taxonomies;
-using Telerik.Sitefinity.Security.Model;
 using Telerik.Sitefinity.Taxonomies;
 using Telerik.Sitefinity.Taxonomies.Model;
-using Utilities = GatherContentConnector.Sitefinity.Utilities;
+using Utilities = GatherContentConnector.Impl.Utilities;
 
 namespace GatherContentConnector.Impl.Importers
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Telerik.Sitefinity.GenericContent.Model;
 using Telerik.Sitefinity.Modules.GenericContent;
-using Telerik.Sitefinity.Security.Configuration;
-using Telerik.Sitefinity.Security.Model;
 
 namespace GatherContentConnector.Impl.Importers
 {

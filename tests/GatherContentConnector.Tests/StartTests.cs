@@ -1,0 +1,35 @@
+using System.Linq;
+using GatherContentConnector.Configuration;
+using Telerik.Sitefinity.Abstractions.VirtualPath.Configuration;
+using Telerik.Sitefinity.Configuration;
+using Telerik.Sitefinity.Modules.Pages;
+using Telerik.Sitefinity.Services;
+using Xunit;
+
+namespace GatherContentConnector.Tests
+{
+    [Collection("Host")]
+    public class StartTests
+    {
+        private readonly HostFixture host;
+
+        public StartTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void HostStartInstallsTheModule()
+        {
+            var module = SystemManager.GetModule(GatherContentModule.ModuleName);
+            Assert.NotNull(module);
+
+            var config = Config.Get<GatherContentConfig>();
+            Assert.Equal(8, config.ImporterMappings.Values.Count());
+            Assert.True(config.PropertyTransformerMappings.ContainsKey("RelatedMedia"));
+            Assert.True(Config.Get<VirtualPathSettingsConfig>().VirtualPaths.ContainsKey("~/GatherContent/*"));
+            Assert.NotNull(PageManager.GetManager().GetPageNode(((GatherContentModule)module).LandingPageId));
+            Assert.Equal(200, this.host.Call("GET", "/gathercontent/status").Status);
+        }
+    }
+}
