@@ -82,6 +82,55 @@ namespace GatherContentConnector.Tests
             return result.Body;
         }
 
+        /// <summary>
+        /// Saves a new mapping through POST mappings: GatherContent template of project 201 (account 101) to a
+        /// Sitefinity type (its full name, as GET types lists it), fields as GatherContent element name -> Sitefinity
+        /// field, statuses as GatherContent status id -> Sitefinity status. Returns the mapping's id.
+        /// </summary>
+        public string SaveMapping(string name, int templateId, string sitefinityType, IDictionary<string, string> fields, IDictionary<int, string> statuses = null, Guid parentId = default(Guid), string language = "en")
+        {
+            var type = this.Get("/gathercontent/types", $"SitefinitySiteId={this.SiteId}")["Items"].First(t => (string)t["FullTypeName"] == sitefinityType);
+            var result = this.Call("POST", "/gathercontent/mappings", null, new
+            {
+                Name = name,
+                IsNewMapping = true,
+                Account = new { Id = 101 },
+                Project = new { Id = 201, Name = "Website" },
+                Template = new { Id = templateId, Name = "Template " + templateId },
+                selectedSitefinityType = type,
+                Fields = fields.ToDictionary(f => f.Key, f => new { GatherContentId = f.Key, SitefinityFields = new[] { f.Value }, GatherContentFieldName = f.Key }),
+                Statuses = (statuses ?? new Dictionary<int, string>()).ToDictionary(s => s.Key.ToString(), s => new { GatherContentStatus = s.Key.ToString(), SitefinityStatus = s.Value }),
+                ParentId = parentId,
+                SitefinitySiteId = this.SiteId.ToString(),
+                Language = language
+            });
+            Assert.True(result.Status == 200, $"POST mappings answered {result.Status}: {result.Body}");
+            return (string)this.Get("/gathercontent/mappings", $"SitefinitySiteId={this.SiteId}")["Items"].Last(m => (string)m["Name"] == name)["Id"];
+        }
+
+        /// <summary>
+        /// Imports GatherContent items through POST import (item id -> mapping id, in that order) and waits for the
+        /// import to end. Returns the import's id.
+        /// </summary>
+        public Guid Import(IEnumerable<KeyValuePair<int, string>> items, bool hierarchy = false, int gatherContentStatus = 0)
+        {
+            var result = this.Call("POST", "/gathercontent/import", null, new
+            {
+                GatherContentImportItemInfos = items.Select((item, index) => new { Id = item.Key, MappingKey = item.Value, ImportOrder = index }).ToArray(),
+                IsHierarchyImport = hierarchy,
+                GatherContentStatus = gatherContentStatus
+            });
+            Assert.True(result.Status == 200, $"POST import answered {result.Status}: {result.Body}");
+            var deadline = DateTime.UtcNow.AddSeconds(60);
+            // The import runs in the background; its status message is empty again once it has ended.
+            while (!string.IsNullOrEmpty((string)this.Get("/gathercontent/status")["Message"]) && DateTime.UtcNow < deadline)
+            {
+                Thread.Sleep(50);
+            }
+
+            return result.Body.ToObject<Guid>();
+        }
+
         public void Dispose()
         {
             this.gatherContentApi.Kill();

@@ -734,13 +734,13 @@ namespace GatherContentConnector.Impl
         }
 
         /// <summary>
-        /// Not implemented by default. Fields are by least possible assumption extracted from GatherContent items and mapping config.
+        /// The fields of the content type of the importer that is of the given Sitefinity type.
         /// </summary>
         /// <param name="type"></param>
         /// <returns></returns>
         public virtual ContentTypeField[] GetFields(Type type)
         {
-            throw new NotImplementedException();
+            return this.GetContentTypes().First(t => t.FullTypeName == type.FullName).Fields.ToArray();
         }
 
     }

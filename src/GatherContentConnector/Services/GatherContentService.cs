@@ -134,7 +134,7 @@ namespace GatherContentConnector.Web.Services
                         items = items.OrderBy(fld => DateTime.Parse(fld.UpdatedAt.Date)).ToList();
                         break;
                     case "CreatedAt":
-                        items = items.OrderBy(fld => fld.CreateAt).ToList();
+                        items = items.OrderBy(fld => DateTime.Parse(fld.CreateAt.Date)).ToList();
                         break;
                     case "Name":
                         items = items.OrderBy(fld => fld.Name).ToList();

@@ -40,7 +40,7 @@ namespace GatherContentConnector.Impl.PropertyTransformers
 
             var classifications = new List<string>();
 
-            if (gcProperty.Value != null)
+            if (!string.IsNullOrEmpty(gcProperty.Value))
             {
                 classifications.Add(Utilities.StripHtmlFromString(gcProperty.Value));
             }

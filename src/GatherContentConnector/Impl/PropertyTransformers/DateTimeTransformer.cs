@@ -33,7 +33,7 @@ namespace GatherContentConnector.Impl.PropertyTransformers
                 dateValue = gcProperty.Options.Where(o => o.Selected == true).Select(o => o.Label).FirstOrDefault();
             }
 
-            if (dateValue != null)
+            if (!string.IsNullOrEmpty(dateValue))
             {
                 dateValue = this.SanitizeString(dateValue);
                 var formatString = Config.Get<GatherContentConfig>().DateTimeFormat;

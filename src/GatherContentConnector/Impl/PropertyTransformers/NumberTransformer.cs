@@ -31,7 +31,7 @@ namespace GatherContentConnector.Impl.PropertyTransformers
                 numberValue = gcProperty.Options.Where(o => o.Selected == true).Select(o => o.Label).FirstOrDefault();
             }
 
-            if (numberValue != null)
+            if (!string.IsNullOrEmpty(numberValue))
             {
                 numberValue = this.SanitizeString(numberValue);
                 decimal parsedValue;

@@ -91,7 +91,7 @@ Type.registerNamespace('GatherContentConnector.Web.UI.Widgets');
                     };
                     $addHandler(box, 'click', choose);
                     $addHandler(select, 'change', choose);
-                    W.row(table, [box, item.name, item.status ? item.status.name : '', item.parent_id || '', item.updated_at ? item.updated_at.date : '', select]);
+                    W.row(table, [box, item.name, item.status ? item.status.name : '', item.parent_id || '', item.updated_at ? W.date(item.updated_at.date) : '', select]);
                 });
                 this.el('gcPage').innerHTML = '';
                 this.el('gcPage').appendChild(W.text((result.TotalCount ? this._skip + 1 : 0) + '-' + (this._skip + result.Items.length) + ' of ' + result.TotalCount));

@@ -59,6 +59,7 @@ Type.registerNamespace('GatherContentConnector.Web.UI.Widgets');
         edit: function (mapping) {
             this._mapping = mapping;
             this._template = null;
+            this.message('', false);
             this.el('gcEditor').style.display = '';
             this.el('gcName').value = mapping ? mapping.Name : '';
             if (mapping) {

@@ -28,7 +28,7 @@ Type.registerNamespace('GatherContentConnector.Web.UI.Widgets');
                     box.gcItem = item.id;
                     box.gcMapping = select;
                     W.fill(select, proxy.AvailableMappings.Items, function (m) { return m.Item.Id; }, function (m) { return m.Name; });
-                    W.row(table, [box, item.name, item.status ? item.status.name : '', item.updated_at ? item.updated_at.date : '', select]);
+                    W.row(table, [box, item.name, item.status ? item.status.name : '', item.updated_at ? W.date(item.updated_at.date) : '', select]);
                 });
                 if (!result.Items.length) {
                     W.row(table, ['', 'No imported items.']);
