@@ -105,7 +105,7 @@ namespace GatherContentConnector.Tests
                 Language = language
             });
             Assert.True(result.Status == 200, $"POST mappings answered {result.Status}: {result.Body}");
-            return (string)this.Get("/gathercontent/mappings", $"SitefinitySiteId={this.SiteId}")["Items"].Last(m => (string)m["Name"] == name)["Id"];
+            return (string)this.Get("/gathercontent/mappings", $"SitefinitySiteId={this.SiteId}")["Items"].Last(m => (string)m["Name"] == name)["Item"]["Id"];
         }
 
         /// <summary>
