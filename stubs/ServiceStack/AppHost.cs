@@ -1,6 +1,5 @@
 // Stand-in for ServiceStack (the web-service framework Sitefinity hosts at /restapi): the app host, its routes and the request dispatch.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
@@ -63,12 +62,7 @@ namespace ServiceStack
         {
             lock (this.sync)
             {
-                this.routes.Add(new Route
-                {
-                    RequestType = typeof(TRequest),
-                    Segments = restPath.Trim('/').Split('/'),
-                    Verbs = (verbs ?? string.Empty).Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries)
-                });
+                this.routes.Add(new Route { RequestType = typeof(TRequest), Segments = restPath.Trim('/').Split('/'), Verbs = verbs.Split(',') });
             }
 
             return this;
@@ -85,10 +79,7 @@ namespace ServiceStack
             MethodInfo method = null;
             lock (this.sync)
             {
-                route = this.routes
-                    .Where(r => r.Matches(verb, segments))
-                    .OrderByDescending(r => r.Segments.Count(s => !s.StartsWith("{")))
-                    .FirstOrDefault();
+                route = this.routes.FirstOrDefault(r => r.Matches(verb, segments));
                 if (route != null)
                 {
                     var name = verb.Substring(0, 1).ToUpperInvariant() + verb.Substring(1).ToLowerInvariant();
@@ -145,11 +136,10 @@ namespace ServiceStack
                 foreach (var pair in values)
                 {
                     var property = route.RequestType.GetProperty(pair.Key, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-                    var token = property == null ? null : ToToken(pair.Value, property.PropertyType);
-                    if (token != null)
+                    if (property != null && (property.PropertyType == typeof(string) || !string.IsNullOrEmpty(pair.Value)))
                     {
                         json.Property(property.Name, StringComparison.OrdinalIgnoreCase)?.Remove();
-                        json[property.Name] = token;
+                        json[property.Name] = pair.Value;
                     }
                 }
 
@@ -159,31 +149,6 @@ namespace ServiceStack
             {
                 throw new ArgumentException("Could not read the request: " + ex.Message, ex);
             }
-        }
-
-        private static JToken ToToken(string value, Type type)
-        {
-            if (type == typeof(string))
-            {
-                return new JValue(value);
-            }
-
-            if (string.IsNullOrEmpty(value))
-            {
-                return null;
-            }
-
-            if (value.StartsWith("[") || value.StartsWith("{"))
-            {
-                return JToken.Parse(value);
-            }
-
-            if (typeof(IEnumerable).IsAssignableFrom(type))
-            {
-                return new JArray(value.Split(',').Cast<object>().ToArray());
-            }
-
-            return new JValue(value);
         }
 
         private static ServiceResult Error(int statusCode, string errorCode, string message)
@@ -204,7 +169,7 @@ namespace ServiceStack
 
             public bool Matches(string verb, string[] segments)
             {
-                return (this.Verbs.Length == 0 || this.Verbs.Contains(verb, StringComparer.OrdinalIgnoreCase))
+                return this.Verbs.Contains(verb, StringComparer.OrdinalIgnoreCase)
                     && segments.Length == this.Segments.Length
                     && this.Segments.Zip(segments, (r, s) => r.StartsWith("{") || string.Equals(r, s, StringComparison.OrdinalIgnoreCase)).All(m => m);
             }

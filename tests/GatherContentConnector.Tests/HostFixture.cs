@@ -29,18 +29,9 @@ namespace GatherContentConnector.Tests
 
         public HostFixture()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            this.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
-            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GatherContentApi.exe");
-            this.gatherContentApi = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {this.Port}")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            this.gatherContentApi.StandardOutput.ReadLine();
+            int port;
+            this.gatherContentApi = StartGatherContentApi(out port);
+            this.Port = port;
 
             // What ASP.NET does before the application starts, then what the host does at its start.
             var start = typeof(GatherContentModule).Assembly.GetCustomAttribute<PreApplicationStartMethodAttribute>();
@@ -53,6 +44,22 @@ namespace GatherContentConnector.Tests
             manager.SaveSection(config);
 
             this.Call("POST", "/gathercontent/credentials", null, new { Username = User, ApiKey = ApiKey });
+        }
+
+        /// <summary>
+        /// Starts the GatherContent API stand-in on a free loopback port, with its data file, and waits until it listens.
+        /// </summary>
+        public static Process StartGatherContentApi(out int port)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GatherContentApi.exe");
+            var server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {port}") { UseShellExecute = false, RedirectStandardOutput = true });
+            server.StandardOutput.ReadLine();
+            return server;
         }
 
         public const string User = "editor@example.com";

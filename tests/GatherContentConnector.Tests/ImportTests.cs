@@ -159,6 +159,34 @@ namespace GatherContentConnector.Tests
         }
 
         [Fact]
+        public void ChildDynamicItemsGetTheirParentFromTheMappingOrTheHierarchy()
+        {
+            // A child type of the tests' product type, made in the module builder.
+            const string Review = "Telerik.Sitefinity.DynamicTypes.Model.ImportTests.Review";
+            var builder = ModuleBuilderManager.GetManager();
+            if (!builder.Provider.GetDynamicModuleTypes().Any(t => t.GetFullTypeName() == Review))
+            {
+                var product = builder.Provider.GetDynamicModuleTypes().Single(t => t.GetFullTypeName() == Product);
+                builder.CreateDynamicModuleType(builder.Provider.GetDynamicModules().Single(m => m.Id == product.ParentModuleId), "Telerik.Sitefinity.DynamicTypes.Model.ImportTests", "Review").ParentModuleTypeId = product.Id;
+                builder.SaveChanges();
+            }
+
+            var products = this.host.SaveMapping("Import: products parents", 404, Product, Fields("el1700000404001", "Title"));
+            var parent = this.ImportOne(607, products);
+            var parents = this.host.Get("/gathercontent/parentItems", $"SitefinitySiteId={this.host.SiteId}&Type={Review}")["Items"];
+            Assert.Contains(parents, p => (Guid)p["Id"] == parent && (string)p["Title"] == "Frequently asked questions");
+
+            var fromMapping = this.host.SaveMapping("Import: reviews", 405, Review, Fields("el1700000405001", "Title"), parentId: parent);
+            var review = (DynamicContent)DynamicModuleManager.GetManager().GetItemOrDefault(TypeResolutionService.ResolveType(Review), this.ImportOne(608, fromMapping));
+            Assert.Equal(parent, review.SystemParentId);
+
+            var logs = this.Logs(this.host.Import(new[] { Pair(607, products), Pair(609, this.host.SaveMapping("Import: reviews of imported", 405, Review, Fields("el1700000405001", "Title"))) }, hierarchy: true));
+            var child = (DynamicContent)DynamicModuleManager.GetManager().GetItemOrDefault(TypeResolutionService.ResolveType(Review), Id(logs[609]));
+            Assert.Equal(Id(logs[607]), child.SystemParentId);
+            Assert.Equal(Product, child.SystemParentType);
+        }
+
+        [Fact]
         public void StatusMappingSetsTheWorkflowStatusAndTheLiveVersion()
         {
             var manager = ContentManager.GetManager();

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Web.UI.WebControls;
 using GatherContent.API;
 using GatherContent.API.Models;
@@ -51,9 +47,9 @@ namespace GatherContentConnector.Tests
         public void LoadSitefinityTypeGivesTheMappedFieldsAndFieldNamesByLabel()
         {
             var name = "Public API: events " + Guid.NewGuid();
-            this.host.SaveMapping(name, 402, "Telerik.Sitefinity.Events.Model.Event", new Dictionary<string, string> { ["el1700000402001"] = "Title", ["el1700000402003"] = "EventStart" });
+            var mapping = this.host.SaveMapping(name, 402, "Telerik.Sitefinity.Events.Model.Event", new Dictionary<string, string> { ["el1700000402001"] = "Title", ["el1700000402003"] = "EventStart" });
 
-            var type = Utilities.LoadSitefinityType(GatherContentMappingManager.GetMappingByName(name), Config.Get<GatherContentConfig>(), this.host.SiteId.ToString());
+            var type = Utilities.LoadSitefinityType(Config.Get<GatherContentConfig>().ContentMappings[mapping], Config.Get<GatherContentConfig>(), this.host.SiteId.ToString());
             Assert.Equal("Telerik.Sitefinity.Events.Model.Event", type.FullTypeName);
             Assert.Equal(new[] { "el1700000402003" }, type.Fields.Single(f => f.Identifier == "EventStart").GCFields);
             Assert.Null(type.Fields.Single(f => f.Identifier == "EventEnd").GCFields);
@@ -66,17 +62,12 @@ namespace GatherContentConnector.Tests
         public void RestClientCreatesProjectsAndItemsAndReadsStatusesAndFiles()
         {
             // Projects and items are made on a GatherContent stand-in of this test's own, so that other tests' lists stay as they are.
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GatherContentApi.exe");
-            var server = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\" {port}") { UseShellExecute = false, RedirectStandardOutput = true });
+            int port;
+            var server = HostFixture.StartGatherContentApi(out port);
             var config = Config.Get<GatherContentConfig>();
             var url = config.GatherContentUrl;
             try
             {
-                server.StandardOutput.ReadLine();
                 config.GatherContentUrl = $"http://127.0.0.1:{port}";
                 var rest = new REST(HostFixture.User, HostFixture.ApiKey);
                 config.GatherContentUrl = url;

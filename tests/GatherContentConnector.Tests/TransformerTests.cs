@@ -195,9 +195,8 @@ namespace GatherContentConnector.Tests
         // Saves a mapping and imports one item through it; returns the id of the Sitefinity item that the import's log names.
         private Guid ImportOne(int gatherContentId, int templateId, string type, IDictionary<string, string> fields, IDictionary<int, string> statuses = null)
         {
-            var name = "Transformers " + Guid.NewGuid();
-            this.host.SaveMapping(name, templateId, type, fields, statuses);
-            var importId = this.host.Import(new[] { new KeyValuePair<int, string>(gatherContentId, GatherContentMappingManager.GetMappingByName(name).Id) });
+            var mapping = this.host.SaveMapping("Transformers " + Guid.NewGuid(), templateId, type, fields, statuses);
+            var importId = this.host.Import(new[] { new KeyValuePair<int, string>(gatherContentId, mapping) });
             var log = ImportLogManager.GetManager().GetImportLogs().Single(l => l.ImportSessionId == importId && l.SitefinityType == type);
             Assert.False(log.HasError, log.ErrorMessage);
             return log.SitefinityId;

@@ -222,8 +222,7 @@ namespace GatherContentConnector.Tests
 
         private string Map(string name, int templateId)
         {
-            this.host.SaveMapping(name, templateId, News, new Dictionary<string, string> { ["el1700000401001"] = "Title" });
-            return GatherContentMappingManager.GetMappingByName(name).Id;
+            return this.host.SaveMapping(name, templateId, News, new Dictionary<string, string> { ["el1700000401001"] = "Title" });
         }
 
         private static int[] Ids(JToken body)

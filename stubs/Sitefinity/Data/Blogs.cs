@@ -80,22 +80,6 @@ namespace Telerik.Sitefinity.Modules.Blogs
     public partial class BlogsManager : ContentManagerBase<BlogsDataProvider>
     {
         /// <summary>
-        /// Creates the manager with the default provider.
-        /// </summary>
-        public BlogsManager()
-            : this(null)
-        {
-        }
-
-        /// <summary>
-        /// Creates the manager with the named provider.
-        /// </summary>
-        public BlogsManager(string providerName)
-            : this(providerName, null)
-        {
-        }
-
-        /// <summary>
         /// Creates the manager with the named provider in a named transaction.
         /// </summary>
         public BlogsManager(string providerName, string transactionName)
@@ -150,27 +134,11 @@ namespace Telerik.Sitefinity.Modules.Blogs
         }
 
         /// <summary>
-        /// Queries the blog posts (all lifecycle versions).
-        /// </summary>
-        public IQueryable<BlogPost> GetBlogPosts()
-        {
-            return this.GetItems<BlogPost>();
-        }
-
-        /// <summary>
         /// Gets one of the blog posts; throws ItemNotFoundException when it does not exist.
         /// </summary>
         public BlogPost GetBlogPost(Guid id)
         {
             return (BlogPost)this.GetItem(typeof(BlogPost), id);
-        }
-
-        /// <summary>
-        /// Creates one of the blog posts.
-        /// </summary>
-        public BlogPost CreateBlogPost()
-        {
-            return (BlogPost)this.CreateItem(typeof(BlogPost));
         }
     }
 }

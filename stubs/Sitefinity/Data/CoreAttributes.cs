@@ -18,25 +18,7 @@ namespace Telerik.Sitefinity.Model
         DateTime,
 
         /// <summary>Yes / no.</summary>
-        YesNo,
-
-        /// <summary>Number.</summary>
-        Number,
-
-        /// <summary>Currency.</summary>
-        Currency,
-
-        /// <summary>Single choice.</summary>
-        Choices,
-
-        /// <summary>Multiple choice.</summary>
-        MultipleChoice,
-
-        /// <summary>Taxonomy.</summary>
-        Classification,
-
-        /// <summary>Related media.</summary>
-        RelatedMedia
+        YesNo
     }
 
     /// <summary>
@@ -112,17 +94,9 @@ namespace Telerik.Sitefinity.Model
     public class SearchableAttribute : Attribute
     {
         /// <summary>
-        /// Creates the attribute.
+        /// Gets or sets whether the property is searchable.
         /// </summary>
-        public SearchableAttribute(bool isSearchable)
-        {
-            this.IsSearchable = isSearchable;
-        }
-
-        /// <summary>
-        /// Gets whether the property is searchable.
-        /// </summary>
-        public bool IsSearchable { get; private set; }
+        public bool IsSearchable { get; set; }
     }
 
     /// <summary>
@@ -132,22 +106,13 @@ namespace Telerik.Sitefinity.Model
     public class ContentSectionAttribute : Attribute
     {
         /// <summary>
-        /// Creates the attribute.
+        /// Gets or sets the section name.
         /// </summary>
-        public ContentSectionAttribute(string sectionName, int positionInSection)
-        {
-            this.SectionName = sectionName;
-            this.PositionInSection = positionInSection;
-        }
+        public string SectionName { get; set; }
 
         /// <summary>
-        /// Gets the section name.
+        /// Gets or sets the position in the section.
         /// </summary>
-        public string SectionName { get; private set; }
-
-        /// <summary>
-        /// Gets the position in the section.
-        /// </summary>
-        public int PositionInSection { get; private set; }
+        public int PositionInSection { get; set; }
     }
 }

@@ -39,20 +39,13 @@ namespace Telerik.Sitefinity.GenericContent.Model
         protected Content()
         {
             this.Id = Guid.NewGuid();
-            this.DateCreated = this.LastModified = this.PublicationDate = DateTime.UtcNow;
             this.Status = ContentLifecycleStatus.Master;
-            this.Visible = true;
         }
 
         /// <summary>
         /// Gets the id.
         /// </summary>
         public Guid Id { get; internal set; }
-
-        /// <summary>
-        /// Gets or sets the application name of the provider that keeps the item.
-        /// </summary>
-        public string ApplicationName { get; set; }
 
         /// <summary>
         /// Gets or sets the title.
@@ -92,31 +85,6 @@ namespace Telerik.Sitefinity.GenericContent.Model
             get { return this.GetLstring("ApprovalWorkflowState"); }
             set { this.SetLstring("ApprovalWorkflowState", value); }
         }
-
-        /// <summary>
-        /// Gets or sets the creation date.
-        /// </summary>
-        public DateTime DateCreated { get; set; }
-
-        /// <summary>
-        /// Gets or sets the last modification date.
-        /// </summary>
-        public DateTime LastModified { get; set; }
-
-        /// <summary>
-        /// Gets or sets the publication date.
-        /// </summary>
-        public DateTime PublicationDate { get; set; }
-
-        /// <summary>
-        /// Gets or sets the owner's user id.
-        /// </summary>
-        public Guid Owner { get; set; }
-
-        /// <summary>
-        /// Gets or sets whether the item is visible.
-        /// </summary>
-        public bool Visible { get; set; }
 
         /// <summary>
         /// Gets or sets which lifecycle version the item is.

@@ -38,11 +38,6 @@ namespace Telerik.Sitefinity.Data
         object CreateItem(Type itemType);
 
         /// <summary>
-        /// Creates an item of the given type with the given id.
-        /// </summary>
-        object CreateItem(Type itemType, Guid id);
-
-        /// <summary>
         /// Gets an item; throws ItemNotFoundException when it does not exist.
         /// </summary>
         object GetItem(Type itemType, Guid id);
@@ -51,11 +46,6 @@ namespace Telerik.Sitefinity.Data
         /// Gets an item or null.
         /// </summary>
         object GetItemOrDefault(Type itemType, Guid id);
-
-        /// <summary>
-        /// Queries the items of a type.
-        /// </summary>
-        IQueryable<TElement> GetItems<TElement>();
 
         /// <summary>
         /// Deletes an item (with all its lifecycle versions).
@@ -113,14 +103,6 @@ namespace Telerik.Sitefinity.Data
         }
 
         /// <summary>
-        /// Gets the manager of a type with its default provider.
-        /// </summary>
-        public static IManager GetMappedManager(Type itemType)
-        {
-            return GetMappedManager(itemType, null);
-        }
-
-        /// <summary>
         /// Gets the manager of a type with the named provider.
         /// </summary>
         public static IManager GetMappedManager(Type itemType, string providerName)
@@ -154,14 +136,6 @@ namespace Telerik.Sitefinity.Data
         private static readonly Dictionary<string, DataProviderBase> ProviderInstances = new Dictionary<string, DataProviderBase>();
 
         /// <summary>
-        /// Creates the manager with its default provider.
-        /// </summary>
-        protected ManagerBase()
-            : this(null)
-        {
-        }
-
-        /// <summary>
         /// Creates the manager with the named provider.
         /// </summary>
         protected ManagerBase(string providerName)
@@ -174,7 +148,6 @@ namespace Telerik.Sitefinity.Data
         /// </summary>
         protected ManagerBase(string providerName, string transactionName)
         {
-            this.TransactionName = transactionName;
             this.Provider = this.GetProvider(string.IsNullOrEmpty(providerName) ? this.GetDefaultProviderName() : providerName);
         }
 
@@ -187,11 +160,6 @@ namespace Telerik.Sitefinity.Data
         /// Gets the provider the manager works on.
         /// </summary>
         public TProvider Provider { get; private set; }
-
-        /// <summary>
-        /// Gets the transaction name given at creation.
-        /// </summary>
-        public string TransactionName { get; private set; }
 
         /// <summary>
         /// Gets all providers of the manager.
@@ -319,7 +287,7 @@ namespace Telerik.Sitefinity.Data
         /// </summary>
         public virtual void SaveChanges()
         {
-            this.Provider.CommitTransaction();
+            this.Provider.Store.SaveChanges();
         }
 
         /// <summary>
@@ -327,7 +295,7 @@ namespace Telerik.Sitefinity.Data
         /// </summary>
         public virtual void CancelChanges()
         {
-            this.Provider.RollbackTransaction();
+            this.Provider.Store.ClearChanges();
         }
 
         /// <summary>
@@ -467,7 +435,6 @@ namespace Telerik.Sitefinity.Data
             if (content != null)
             {
                 content.Id = id;
-                content.ApplicationName = this.ApplicationName;
                 content.Provider = this;
             }
             else
@@ -525,22 +492,6 @@ namespace Telerik.Sitefinity.Data
             {
                 this.DeleteItem(item);
             }
-        }
-
-        /// <summary>
-        /// Commits the store's changes.
-        /// </summary>
-        public virtual void CommitTransaction()
-        {
-            this.Store.SaveChanges();
-        }
-
-        /// <summary>
-        /// Rolls back the store's additions and removals.
-        /// </summary>
-        public virtual void RollbackTransaction()
-        {
-            this.Store.ClearChanges();
         }
 
         internal IEnumerable<object> GetVersions(object item)

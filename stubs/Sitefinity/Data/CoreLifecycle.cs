@@ -69,11 +69,6 @@ namespace Telerik.Sitefinity.Lifecycle
         ILifecycleDataItem GetLive(ILifecycleDataItem item, CultureInfo culture = null);
 
         /// <summary>
-        /// Returns the temp version or null.
-        /// </summary>
-        ILifecycleDataItem GetTemp(ILifecycleDataItem item, CultureInfo culture = null);
-
-        /// <summary>
         /// Returns the master version.
         /// </summary>
         ILifecycleDataItem GetMaster(ILifecycleDataItem item);
@@ -96,7 +91,7 @@ namespace Telerik.Sitefinity.Lifecycle
         public ILifecycleDataItem CheckOut(ILifecycleDataItem item)
         {
             var master = this.GetMaster(item);
-            var temp = this.GetTemp(master) ?? this.CreateVersion(master, ContentLifecycleStatus.Temp);
+            var temp = this.FindVersion(master, ContentLifecycleStatus.Temp) ?? this.CreateVersion(master, ContentLifecycleStatus.Temp);
             Copy(master, temp);
             return temp;
         }
@@ -136,11 +131,6 @@ namespace Telerik.Sitefinity.Lifecycle
         public ILifecycleDataItem GetLive(ILifecycleDataItem item, CultureInfo culture = null)
         {
             return item.Status == ContentLifecycleStatus.Live ? item : this.FindVersion(item, ContentLifecycleStatus.Live);
-        }
-
-        public ILifecycleDataItem GetTemp(ILifecycleDataItem item, CultureInfo culture = null)
-        {
-            return item.Status == ContentLifecycleStatus.Temp ? item : this.FindVersion(item, ContentLifecycleStatus.Temp);
         }
 
         public ILifecycleDataItem GetMaster(ILifecycleDataItem item)

@@ -117,23 +117,6 @@ namespace Telerik.Sitefinity.Model
         }
 
         /// <summary>
-        /// Gets the cultures that hold a value.
-        /// </summary>
-        public IEnumerable<CultureInfo> AvailableCultures
-        {
-            get { lock (this.Values) { return this.Values.Keys.Select(CultureInfo.GetCultureInfo).ToList(); } }
-        }
-
-        /// <summary>
-        /// Gets or sets the value of a culture.
-        /// </summary>
-        public string this[CultureInfo culture]
-        {
-            get { return this.GetString(culture, false); }
-            set { this.SetString(culture, value); }
-        }
-
-        /// <summary>
         /// Gets the value of a culture; with fallback, the invariant value or else the first value set.
         /// </summary>
         public string GetString(CultureInfo culture, bool useFallback)
@@ -239,15 +222,6 @@ namespace Telerik.Sitefinity.Model
                 var localized = value as Dictionary<string, string>;
                 return localized != null ? new Lstring(localized) : value;
             }
-        }
-
-        /// <summary>
-        /// Gets the value of a property or custom field as T.
-        /// </summary>
-        public static T GetValue<T>(this object item, string fieldName)
-        {
-            var value = item.GetValue(fieldName);
-            return value == null ? default(T) : (T)ConvertTo(value, typeof(T));
         }
 
         /// <summary>

@@ -186,22 +186,6 @@ namespace Telerik.Sitefinity.Modules.Events
     public partial class EventsManager : ContentManagerBase<EventsDataProvider>
     {
         /// <summary>
-        /// Creates the manager with the default provider.
-        /// </summary>
-        public EventsManager()
-            : this(null)
-        {
-        }
-
-        /// <summary>
-        /// Creates the manager with the named provider.
-        /// </summary>
-        public EventsManager(string providerName)
-            : this(providerName, null)
-        {
-        }
-
-        /// <summary>
         /// Creates the manager with the named provider in a named transaction.
         /// </summary>
         public EventsManager(string providerName, string transactionName)
@@ -256,27 +240,11 @@ namespace Telerik.Sitefinity.Modules.Events
         }
 
         /// <summary>
-        /// Queries the events (all lifecycle versions).
-        /// </summary>
-        public IQueryable<Event> GetEvents()
-        {
-            return this.GetItems<Event>();
-        }
-
-        /// <summary>
         /// Gets one of the events; throws ItemNotFoundException when it does not exist.
         /// </summary>
         public Event GetEvent(Guid id)
         {
             return (Event)this.GetItem(typeof(Event), id);
-        }
-
-        /// <summary>
-        /// Creates one of the events.
-        /// </summary>
-        public Event CreateEvent()
-        {
-            return (Event)this.CreateItem(typeof(Event));
         }
     }
 }

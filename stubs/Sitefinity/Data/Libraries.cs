@@ -61,11 +61,6 @@ namespace Telerik.Sitefinity.Libraries.Model
         public string Extension { get; set; }
 
         /// <summary>
-        /// Gets or sets the size of the file in bytes.
-        /// </summary>
-        public long TotalSize { get; set; }
-
-        /// <summary>
         /// Gets or sets the bytes of the uploaded file.
         /// </summary>
         internal byte[] Data { get; set; }
@@ -125,22 +120,6 @@ namespace Telerik.Sitefinity.Modules.Libraries
     /// </summary>
     public partial class LibrariesManager : ContentManagerBase<LibrariesDataProvider>
     {
-        /// <summary>
-        /// Creates the manager with the default provider.
-        /// </summary>
-        public LibrariesManager()
-            : this(null)
-        {
-        }
-
-        /// <summary>
-        /// Creates the manager with the named provider.
-        /// </summary>
-        public LibrariesManager(string providerName)
-            : this(providerName, null)
-        {
-        }
-
         /// <summary>
         /// Creates the manager with the named provider in a named transaction.
         /// </summary>
@@ -236,7 +215,6 @@ namespace Telerik.Sitefinity.Modules.Libraries
             }
 
             content.Extension = extension;
-            content.TotalSize = content.Data.Length;
         }
 
         /// <summary>

@@ -60,22 +60,6 @@ namespace Telerik.Sitefinity.Modules.Lists
     public partial class ListsManager : ContentManagerBase<ListsDataProvider>
     {
         /// <summary>
-        /// Creates the manager with the default provider.
-        /// </summary>
-        public ListsManager()
-            : this(null)
-        {
-        }
-
-        /// <summary>
-        /// Creates the manager with the named provider.
-        /// </summary>
-        public ListsManager(string providerName)
-            : this(providerName, null)
-        {
-        }
-
-        /// <summary>
         /// Creates the manager with the named provider in a named transaction.
         /// </summary>
         public ListsManager(string providerName, string transactionName)
@@ -130,27 +114,11 @@ namespace Telerik.Sitefinity.Modules.Lists
         }
 
         /// <summary>
-        /// Queries the list items (all lifecycle versions).
-        /// </summary>
-        public IQueryable<ListItem> GetListItems()
-        {
-            return this.GetItems<ListItem>();
-        }
-
-        /// <summary>
         /// Gets one of the list items; throws ItemNotFoundException when it does not exist.
         /// </summary>
         public ListItem GetListItem(Guid id)
         {
             return (ListItem)this.GetItem(typeof(ListItem), id);
-        }
-
-        /// <summary>
-        /// Creates one of the list items.
-        /// </summary>
-        public ListItem CreateListItem()
-        {
-            return (ListItem)this.CreateItem(typeof(ListItem));
         }
     }
 }

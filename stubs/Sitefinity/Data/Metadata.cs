@@ -14,11 +14,6 @@ namespace Telerik.Sitefinity.Metadata.Model
         private readonly List<MetaField> fields = new List<MetaField>();
 
         /// <summary>
-        /// Gets or sets the id.
-        /// </summary>
-        public Guid Id { get; set; }
-
-        /// <summary>
         /// Gets or sets the namespace of the type.
         /// </summary>
         public string Namespace { get; set; }
@@ -27,14 +22,6 @@ namespace Telerik.Sitefinity.Metadata.Model
         /// Gets or sets the class name of the type.
         /// </summary>
         public string ClassName { get; set; }
-
-        /// <summary>
-        /// Gets the full name of the type.
-        /// </summary>
-        public string FullTypeName
-        {
-            get { return this.Namespace + "." + this.ClassName; }
-        }
 
         /// <summary>
         /// Gets the custom fields.
@@ -154,7 +141,7 @@ namespace Telerik.Sitefinity.Data.Metadata
                 var metaType = this.GetMetaType(typeNamespace, className);
                 if (metaType == null)
                 {
-                    metaType = new MetaType { Id = Guid.NewGuid(), Namespace = typeNamespace, ClassName = className };
+                    metaType = new MetaType { Namespace = typeNamespace, ClassName = className };
                     MetaTypes.Add(metaType);
                 }
 

@@ -1,6 +1,5 @@
 // Stand-in for Sitefinity CMS (the host program): the News module, its news items and manager.
 using System;
-using System.Linq;
 using Telerik.Sitefinity.Data;
 using Telerik.Sitefinity.GenericContent.Model;
 using Telerik.Sitefinity.Model;
@@ -94,22 +93,6 @@ namespace Telerik.Sitefinity.Modules.News
     public partial class NewsManager : ContentManagerBase<NewsDataProvider>
     {
         /// <summary>
-        /// Creates the manager with the default provider.
-        /// </summary>
-        public NewsManager()
-            : this(null)
-        {
-        }
-
-        /// <summary>
-        /// Creates the manager with the named provider.
-        /// </summary>
-        public NewsManager(string providerName)
-            : this(providerName, null)
-        {
-        }
-
-        /// <summary>
         /// Creates the manager with the named provider in a named transaction.
         /// </summary>
         public NewsManager(string providerName, string transactionName)
@@ -140,27 +123,11 @@ namespace Telerik.Sitefinity.Modules.News
         }
 
         /// <summary>
-        /// Queries the news items (all lifecycle versions).
-        /// </summary>
-        public IQueryable<NewsItem> GetNewsItems()
-        {
-            return this.GetItems<NewsItem>();
-        }
-
-        /// <summary>
         /// Gets one of the news items; throws ItemNotFoundException when it does not exist.
         /// </summary>
         public NewsItem GetNewsItem(Guid id)
         {
             return (NewsItem)this.GetItem(typeof(NewsItem), id);
-        }
-
-        /// <summary>
-        /// Creates one of the news items.
-        /// </summary>
-        public NewsItem CreateNewsItem()
-        {
-            return (NewsItem)this.CreateItem(typeof(NewsItem));
         }
     }
 }

@@ -1,6 +1,5 @@
-// Stand-in for Telerik OpenAccess ORM (used by Sitefinity CMS): metadata sources and fluent mapping types, kept as descriptions only.
+// Stand-in for Telerik OpenAccess ORM (used by Sitefinity CMS): metadata sources and fluent mapping types (nothing is mapped: items stay in memory).
 using System;
-using System.Collections.Generic;
 using System.Linq.Expressions;
 using Telerik.OpenAccess.Metadata.Fluent.Advanced;
 
@@ -21,38 +20,13 @@ namespace Telerik.OpenAccess.Metadata.Fluent
     /// </summary>
     public abstract class MappingConfiguration
     {
-        /// <summary>
-        /// Gets the mapped type.
-        /// </summary>
-        public abstract Type MappedType { get; }
-
-        /// <summary>
-        /// Gets or sets the table name.
-        /// </summary>
-        public string TableName { get; set; }
     }
 
     /// <summary>
-    /// The mapping of the persistent type T: its table and its mapped properties.
+    /// The mapping of the persistent type T.
     /// </summary>
     public class MappingConfiguration<T> : MappingConfiguration
     {
-        private readonly List<PrimitivePropertyConfiguration> properties = new List<PrimitivePropertyConfiguration>();
-
-        /// <inheritdoc />
-        public override Type MappedType
-        {
-            get { return typeof(T); }
-        }
-
-        /// <summary>
-        /// Gets the mapped properties.
-        /// </summary>
-        public IList<PrimitivePropertyConfiguration> Properties
-        {
-            get { return this.properties; }
-        }
-
         /// <summary>
         /// Maps the type; returns the mapping to set the table on.
         /// </summary>
@@ -66,9 +40,7 @@ namespace Telerik.OpenAccess.Metadata.Fluent
         /// </summary>
         public PrimitivePropertyConfiguration HasProperty<TProperty>(Expression<Func<T, TProperty>> expression)
         {
-            var property = new PrimitivePropertyConfiguration(((MemberExpression)expression.Body).Member.Name);
-            this.properties.Add(property);
-            return property;
+            return new PrimitivePropertyConfiguration();
         }
     }
 }
@@ -81,40 +53,10 @@ namespace Telerik.OpenAccess.Metadata.Fluent.Advanced
     public class PrimitivePropertyConfiguration
     {
         /// <summary>
-        /// Creates the mapping of the named property.
-        /// </summary>
-        public PrimitivePropertyConfiguration(string propertyName)
-        {
-            this.PropertyName = propertyName;
-            this.IsNullable = true;
-        }
-
-        /// <summary>
-        /// Gets the property name.
-        /// </summary>
-        public string PropertyName { get; private set; }
-
-        /// <summary>
-        /// Gets whether the property is the identity.
-        /// </summary>
-        public bool Identity { get; private set; }
-
-        /// <summary>
-        /// Gets whether the property accepts null.
-        /// </summary>
-        public bool IsNullable { get; private set; }
-
-        /// <summary>
-        /// Gets or sets the stored length (0: unlimited).
-        /// </summary>
-        public int Length { get; set; }
-
-        /// <summary>
         /// Marks the property as the identity.
         /// </summary>
         public PrimitivePropertyConfiguration IsIdentity()
         {
-            this.Identity = true;
             return this;
         }
 
@@ -123,7 +65,6 @@ namespace Telerik.OpenAccess.Metadata.Fluent.Advanced
         /// </summary>
         public PrimitivePropertyConfiguration IsNotNullable()
         {
-            this.IsNullable = false;
             return this;
         }
     }

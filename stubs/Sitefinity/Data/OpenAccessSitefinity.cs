@@ -55,10 +55,6 @@ namespace Telerik.Sitefinity.Model
     /// </summary>
     public class DynamicTypeInfo
     {
-        /// <summary>
-        /// Gets or sets the type.
-        /// </summary>
-        public Type Type { get; set; }
     }
 
     /// <summary>
@@ -71,7 +67,6 @@ namespace Telerik.Sitefinity.Model
         /// </summary>
         public static MappingConfiguration<T> SetTableName<T>(this MappingConfiguration<T> mapping, string tableName, IDatabaseMappingContext context)
         {
-            mapping.TableName = tableName;
             return mapping;
         }
 
@@ -80,7 +75,6 @@ namespace Telerik.Sitefinity.Model
         /// </summary>
         public static PrimitivePropertyConfiguration IsText(this PrimitivePropertyConfiguration property, IDatabaseMappingContext context, int length, bool isUnicode)
         {
-            property.Length = length;
             return property;
         }
 
@@ -89,7 +83,6 @@ namespace Telerik.Sitefinity.Model
         /// </summary>
         public static PrimitivePropertyConfiguration IsLongText(this PrimitivePropertyConfiguration property, IDatabaseMappingContext context, bool isUnicode)
         {
-            property.Length = 0;
             return property;
         }
     }
@@ -137,14 +130,6 @@ namespace Telerik.Sitefinity.Data.OA
         public virtual DynamicTypeInfo[] DynamicTypes
         {
             get { return new DynamicTypeInfo[0]; }
-        }
-
-        /// <summary>
-        /// Gets all mappings: those of the custom fluent mapping sets.
-        /// </summary>
-        public IList<MappingConfiguration> GetMappings()
-        {
-            return this.BuildCustomMappings().SelectMany(m => m.GetMapping()).ToList();
         }
 
         /// <summary>

@@ -18,19 +18,9 @@ namespace Telerik.Sitefinity.ContentLinks
     public class ContentLink
     {
         /// <summary>
-        /// Gets or sets the id.
-        /// </summary>
-        public Guid Id { get; set; }
-
-        /// <summary>
         /// Gets or sets the id of the parent item (its master).
         /// </summary>
         public Guid ParentItemId { get; set; }
-
-        /// <summary>
-        /// Gets or sets the full type name of the parent item.
-        /// </summary>
-        public string ParentItemType { get; set; }
 
         /// <summary>
         /// Gets or sets the id of the child (related) item.
@@ -133,9 +123,7 @@ namespace Telerik.Sitefinity.RelatedData
                 var provider = (relatedItem as Content)?.Provider as DataProviderBase;
                 link = new ContentLink
                 {
-                    Id = Guid.NewGuid(),
                     ParentItemId = parentId,
-                    ParentItemType = item.GetType().FullName,
                     ChildItemId = childId,
                     ChildItemType = relatedItem.GetType().FullName,
                     ChildItemProviderName = provider?.Name,

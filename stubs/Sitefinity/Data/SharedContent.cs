@@ -1,6 +1,5 @@
 // Stand-in for Sitefinity CMS (the host program): the generic content module, its shared content blocks and manager.
 using System;
-using System.Linq;
 using Telerik.Sitefinity.Data;
 using Telerik.Sitefinity.GenericContent.Model;
 using Telerik.Sitefinity.Model;
@@ -57,22 +56,6 @@ namespace Telerik.Sitefinity.Modules.GenericContent
     public partial class ContentManager : ContentManagerBase<ContentDataProvider>
     {
         /// <summary>
-        /// Creates the manager with the default provider.
-        /// </summary>
-        public ContentManager()
-            : this(null)
-        {
-        }
-
-        /// <summary>
-        /// Creates the manager with the named provider.
-        /// </summary>
-        public ContentManager(string providerName)
-            : this(providerName, null)
-        {
-        }
-
-        /// <summary>
         /// Creates the manager with the named provider in a named transaction.
         /// </summary>
         public ContentManager(string providerName, string transactionName)
@@ -103,27 +86,11 @@ namespace Telerik.Sitefinity.Modules.GenericContent
         }
 
         /// <summary>
-        /// Queries the shared content blocks (all lifecycle versions).
-        /// </summary>
-        public IQueryable<ContentItem> GetContent()
-        {
-            return this.GetItems<ContentItem>();
-        }
-
-        /// <summary>
         /// Gets one of the shared content blocks; throws ItemNotFoundException when it does not exist.
         /// </summary>
         public ContentItem GetContentItem(Guid id)
         {
             return (ContentItem)this.GetItem(typeof(ContentItem), id);
-        }
-
-        /// <summary>
-        /// Creates one of the shared content blocks.
-        /// </summary>
-        public ContentItem CreateContentItem()
-        {
-            return (ContentItem)this.CreateItem(typeof(ContentItem));
         }
     }
 }

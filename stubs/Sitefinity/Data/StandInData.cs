@@ -56,8 +56,8 @@ namespace Telerik.Sitefinity.Data
                 Map<Taxon>(TaxonomyManager.GetManager);
 
                 var taxonomies = TaxonomyManager.GetManager();
-                CreateTaxonomy<HierarchicalTaxonomy>(taxonomies, TaxonomyManager.CategoriesTaxonomyId, "Categories", "Category");
-                CreateTaxonomy<FlatTaxonomy>(taxonomies, TaxonomyManager.TagsTaxonomyId, "Tags", "Tag");
+                CreateTaxonomy<HierarchicalTaxonomy>(taxonomies, TaxonomyManager.CategoriesTaxonomyId, "Categories");
+                CreateTaxonomy<FlatTaxonomy>(taxonomies, TaxonomyManager.TagsTaxonomyId, "Tags");
                 taxonomies.SaveChanges();
 
                 foreach (var type in new[] { typeof(NewsItem), typeof(BlogPost), typeof(Event), typeof(ListItem), typeof(ContentItem) })
@@ -76,14 +76,11 @@ namespace Telerik.Sitefinity.Data
             ManagerBase.RegisterMappedManager(t => typeof(T).IsAssignableFrom(t), create);
         }
 
-        private static void CreateTaxonomy<T>(TaxonomyManager manager, Guid id, string name, string taxonName) where T : Taxonomy
+        private static void CreateTaxonomy<T>(TaxonomyManager manager, Guid id, string name) where T : Taxonomy
         {
             if (manager.GetItemOrDefault(typeof(T), id) == null)
             {
-                var taxonomy = manager.CreateTaxonomy<T>(id);
-                taxonomy.Name = name;
-                taxonomy.Title = name;
-                taxonomy.TaxonName = taxonName;
+                manager.CreateTaxonomy<T>(id).Name = name;
             }
         }
 

@@ -1,7 +1,6 @@
 // Stand-in for Sitefinity CMS (the host program): taxonomies (Categories, Tags, ...) and their taxa.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Telerik.Sitefinity.Data;
 using Telerik.Sitefinity.Model;
 using Telerik.Sitefinity.Taxonomies.Model;
@@ -13,20 +12,6 @@ namespace Telerik.Sitefinity.Taxonomies.Model
     /// </summary>
     public interface ITaxonomy : IDataItem
     {
-        /// <summary>
-        /// Gets or sets the name.
-        /// </summary>
-        string Name { get; set; }
-
-        /// <summary>
-        /// Gets or sets the title.
-        /// </summary>
-        Lstring Title { get; set; }
-
-        /// <summary>
-        /// Gets the taxa.
-        /// </summary>
-        IList<Taxon> Taxa { get; }
     }
 
     /// <summary>
@@ -45,16 +30,6 @@ namespace Telerik.Sitefinity.Taxonomies.Model
         /// Gets or sets the name.
         /// </summary>
         public string Name { get; set; }
-
-        /// <summary>
-        /// Gets or sets the title.
-        /// </summary>
-        public Lstring Title { get; set; }
-
-        /// <summary>
-        /// Gets or sets the name of one taxon of the taxonomy (e.g. "Category", "Tag").
-        /// </summary>
-        public string TaxonName { get; set; }
 
         /// <summary>
         /// Gets the taxa.
@@ -122,10 +97,6 @@ namespace Telerik.Sitefinity.Taxonomies.Model
     /// </summary>
     public class HierarchicalTaxon : Taxon
     {
-        /// <summary>
-        /// Gets or sets the parent taxon (null at the top).
-        /// </summary>
-        public HierarchicalTaxon Parent { get; set; }
     }
 }
 
@@ -152,22 +123,6 @@ namespace Telerik.Sitefinity.Taxonomies
         /// The id of the built-in Tags taxonomy (flat).
         /// </summary>
         public static readonly Guid TagsTaxonomyId = new Guid("0f43c47d-6a6b-4f6e-9a0c-2d4e6b8a1c02");
-
-        /// <summary>
-        /// Creates the manager with the default provider.
-        /// </summary>
-        public TaxonomyManager()
-            : this(null)
-        {
-        }
-
-        /// <summary>
-        /// Creates the manager with the named provider.
-        /// </summary>
-        public TaxonomyManager(string providerName)
-            : this(providerName, null)
-        {
-        }
 
         /// <summary>
         /// Creates the manager with the named provider in a named transaction.
@@ -224,14 +179,6 @@ namespace Telerik.Sitefinity.Taxonomies
         }
 
         /// <summary>
-        /// Queries the taxonomies of type T.
-        /// </summary>
-        public IQueryable<T> GetTaxonomies<T>() where T : class, ITaxonomy
-        {
-            return this.GetItems<T>();
-        }
-
-        /// <summary>
         /// Creates a taxonomy of type T with the given id.
         /// </summary>
         public T CreateTaxonomy<T>(Guid id) where T : Taxonomy
@@ -254,14 +201,6 @@ namespace Telerik.Sitefinity.Taxonomies
         {
             return (Taxon)this.GetItem(typeof(Taxon), id);
         }
-
-        /// <summary>
-        /// Queries the taxa of type T.
-        /// </summary>
-        public IQueryable<T> GetTaxa<T>() where T : Taxon
-        {
-            return this.GetItems<T>();
-        }
     }
 }
 
@@ -272,15 +211,6 @@ namespace Telerik.Sitefinity.Taxonomies.Configuration
     /// </summary>
     public static class TaxonomyConfigConstants
     {
-        /// <summary>
-        /// The name of the Categories taxonomy.
-        /// </summary>
-        public const string CategoriesTaxonomyName = "Categories";
-
-        /// <summary>
-        /// The name of the Tags taxonomy.
-        /// </summary>
-        public const string TagsTaxonomyName = "Tags";
     }
 }
 

@@ -27,15 +27,6 @@ namespace Telerik.Sitefinity.DynamicModules.Model
         /// Gets or sets the full name of the parent item's type.
         /// </summary>
         public string SystemParentType { get; set; }
-
-        /// <summary>
-        /// Sets the parent item.
-        /// </summary>
-        public void SetParent(Guid parentId, string parentType)
-        {
-            this.SystemParentId = parentId;
-            this.SystemParentType = parentType;
-        }
     }
 }
 
@@ -74,14 +65,6 @@ namespace Telerik.Sitefinity.DynamicModules
         public static DynamicModuleManager GetManager(string providerName)
         {
             return GetManager<DynamicModuleManager>(providerName);
-        }
-
-        /// <summary>
-        /// Creates an item of the dynamic-module type.
-        /// </summary>
-        public DynamicContent CreateDataItem(Type itemType)
-        {
-            return (DynamicContent)this.CreateItem(itemType);
         }
 
         /// <summary>
@@ -147,18 +130,9 @@ namespace Telerik.Sitefinity.DynamicModules
     /// </summary>
     internal static class StandInDynamic
     {
-        private static bool initialized;
-
         internal static void Initialize()
         {
-            lock (DynamicTypeEmitter.Sync)
-            {
-                if (!initialized)
-                {
-                    initialized = true;
-                    ManagerBase.RegisterMappedManager(t => typeof(DynamicContent).IsAssignableFrom(t), DynamicModuleManager.GetManager);
-                }
-            }
+            ManagerBase.RegisterMappedManager(t => typeof(DynamicContent).IsAssignableFrom(t), DynamicModuleManager.GetManager);
         }
     }
 }

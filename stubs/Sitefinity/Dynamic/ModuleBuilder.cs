@@ -36,9 +36,6 @@ namespace Telerik.Sitefinity.DynamicModules.Builder.Model
         /// <summary>Date and time.</summary>
         DateTime,
 
-        /// <summary>Number.</summary>
-        Number,
-
         /// <summary>Currency.</summary>
         Currency,
 
@@ -56,9 +53,6 @@ namespace Telerik.Sitefinity.DynamicModules.Builder.Model
 
         /// <summary>Gets or sets the module name.</summary>
         public string Name { get; set; }
-
-        /// <summary>Gets or sets the title.</summary>
-        public string Title { get; set; }
     }
 
     /// <summary>
@@ -92,9 +86,6 @@ namespace Telerik.Sitefinity.DynamicModules.Builder.Model
         /// <summary>Gets or sets the name shown to editors.</summary>
         public string DisplayName { get; set; }
 
-        /// <summary>Gets or sets the name of the field that holds the item's title.</summary>
-        public string MainShortTextFieldName { get; set; }
-
         /// <summary>Gets the fields.</summary>
         public IList<DynamicModuleField> Fields { get; private set; }
 
@@ -112,17 +103,8 @@ namespace Telerik.Sitefinity.DynamicModules.Builder.Model
     /// </summary>
     public class DynamicModuleField
     {
-        /// <summary>Gets or sets the id.</summary>
-        public Guid Id { get; set; }
-
-        /// <summary>Gets or sets the id of the type.</summary>
-        public Guid ParentTypeId { get; set; }
-
         /// <summary>Gets or sets the field name.</summary>
         public string Name { get; set; }
-
-        /// <summary>Gets or sets the title shown to editors.</summary>
-        public string Title { get; set; }
 
         /// <summary>Gets or sets the kind of field.</summary>
         public FieldType FieldType { get; set; }
@@ -130,7 +112,7 @@ namespace Telerik.Sitefinity.DynamicModules.Builder.Model
         /// <summary>Gets or sets the choices of a choice field: <c>&lt;choices&gt;&lt;choice value=".." text=".."/&gt;&lt;/choices&gt;</c>.</summary>
         public string Choices { get; set; }
 
-        /// <summary>Gets or sets the decimal places of a number or currency field.</summary>
+        /// <summary>Gets or sets the decimal places of a currency field.</summary>
         public int DecimalPlacesCount { get; set; }
 
         /// <summary>Gets or sets the taxonomy of a classification field.</summary>
@@ -190,22 +172,19 @@ namespace Telerik.Sitefinity.DynamicModules.Builder
         {
             var module = (DynamicModule)this.CreateItem(typeof(DynamicModule));
             module.Name = name;
-            module.Title = name;
             return module;
         }
 
         /// <summary>
-        /// Creates a type of the module (a child type when a parent type is given), with its "Title" short text field.
+        /// Creates a top-level type of the module with its "Title" short text field.
         /// </summary>
-        public DynamicModuleType CreateDynamicModuleType(DynamicModule module, string typeNamespace, string typeName, DynamicModuleType parentType = null)
+        public DynamicModuleType CreateDynamicModuleType(DynamicModule module, string typeNamespace, string typeName)
         {
             var type = (DynamicModuleType)this.CreateItem(typeof(DynamicModuleType));
             type.ParentModuleId = module.Id;
-            type.ParentModuleTypeId = parentType == null ? Guid.Empty : parentType.Id;
             type.TypeNamespace = typeNamespace;
             type.TypeName = typeName;
             type.DisplayName = typeName;
-            type.MainShortTextFieldName = "Title";
             this.CreateDynamicModuleField(type, "Title", FieldType.ShortText);
             return type;
         }
@@ -215,7 +194,7 @@ namespace Telerik.Sitefinity.DynamicModules.Builder
         /// </summary>
         public DynamicModuleField CreateDynamicModuleField(DynamicModuleType type, string name, FieldType fieldType)
         {
-            var field = new DynamicModuleField { Id = Guid.NewGuid(), ParentTypeId = type.Id, Name = name, Title = name, FieldType = fieldType };
+            var field = new DynamicModuleField { Name = name, FieldType = fieldType };
             type.Fields.Add(field);
             return field;
         }
@@ -245,7 +224,7 @@ namespace Telerik.Sitefinity.DynamicModules.Builder
                 var added = false;
                 foreach (var module in this.Provider.GetDynamicModules().ToList().Where(m => !modules.ContainsKey(m.Name)))
                 {
-                    modules.Add(new AppModuleSettings(modules) { Name = module.Name, Title = module.Title, Type = typeof(DynamicAppModule).FullName });
+                    modules.Add(new AppModuleSettings(modules) { Name = module.Name, Title = module.Name, Type = typeof(DynamicAppModule).FullName });
                     added = true;
                 }
 
@@ -266,18 +245,17 @@ namespace Telerik.Sitefinity.DynamicModules.Builder
                 { FieldType.MultipleChoice, typeof(string[]) },
                 { FieldType.YesNo, typeof(bool) },
                 { FieldType.DateTime, typeof(DateTime) },
-                { FieldType.Number, typeof(decimal) },
                 { FieldType.Currency, typeof(decimal) },
                 { FieldType.Classification, typeof(TrackedList<Guid>) }
             };
             var metaField = new MetaField
             {
                 FieldName = field.Name,
-                Title = field.Title,
+                Title = field.Name,
                 ClrType = clrTypes[field.FieldType].FullName,
                 TaxonomyId = field.TaxonomyId,
                 Choices = field.Choices,
-                DBScale = field.FieldType == FieldType.Number || field.FieldType == FieldType.Currency ? field.DecimalPlacesCount.ToString() : null
+                DBScale = field.FieldType == FieldType.Currency ? field.DecimalPlacesCount.ToString() : null
             };
             metaField.MetaAttributes.Add(new MetaFieldAttribute { Name = "UserFriendlyDataType", Value = field.FieldType.ToString() });
             return metaField;

@@ -48,17 +48,13 @@ namespace Telerik.Sitefinity.Abstractions
                 StandInDynamic.Initialize();
                 IsDataInitialized = true;
 
-                var handler = Initialized;
-                if (handler != null)
-                {
-                    handler(null, new ExecutedEventArgs("RegisterRoutes"));
-                }
+                Initialized?.Invoke(null, new ExecutedEventArgs("RegisterRoutes"));
 
                 SystemManager.StartModules();
 
                 if (HostingEnvironment.IsHosted)
                 {
-                    EmbeddedResourceVirtualPathProvider.Register();
+                    HostingEnvironment.RegisterVirtualPathProvider(new EmbeddedResourceVirtualPathProvider());
                 }
 
                 Log.Write(string.Format("Started site '{0}' with modules: {1}.", site.Name, string.Join(", ", SystemManager.ApplicationModules.Keys)), ConfigurationPolicy.Trace);
@@ -82,7 +78,7 @@ namespace Telerik.Sitefinity.Abstractions
         /// <summary>
         /// Gets the name of the executed command.
         /// </summary>
-        public string CommandName { get; private set; }
+        public string CommandName { get; }
     }
 
     /// <summary>
@@ -103,17 +99,9 @@ namespace Telerik.Sitefinity.Abstractions
     public static class Log
     {
         /// <summary>
-        /// Writes the message to the error log.
+        /// Writes the message to the log of the policy (the error log by default).
         /// </summary>
-        public static void Write(object message)
-        {
-            Write(message, ConfigurationPolicy.ErrorLog);
-        }
-
-        /// <summary>
-        /// Writes the message to the log of the policy.
-        /// </summary>
-        public static void Write(object message, ConfigurationPolicy policy)
+        public static void Write(object message, ConfigurationPolicy policy = ConfigurationPolicy.ErrorLog)
         {
             Console.Error.WriteLine("[{0:u}] {1}: {2}", DateTime.UtcNow, policy, message);
         }

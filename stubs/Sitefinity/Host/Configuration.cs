@@ -20,6 +20,7 @@ namespace Telerik.Sitefinity.Configuration
             new ConcurrentDictionary<Type, Dictionary<string, PropertyInfo>>();
 
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private readonly ConfigElement parent;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ConfigElement"/> class.
@@ -27,20 +28,15 @@ namespace Telerik.Sitefinity.Configuration
         /// <param name="parent">The parent element.</param>
         public ConfigElement(ConfigElement parent)
         {
-            this.Parent = parent;
+            this.parent = parent;
         }
-
-        /// <summary>
-        /// Gets the parent element.
-        /// </summary>
-        public ConfigElement Parent { get; private set; }
 
         /// <summary>
         /// Gets the section that holds this element.
         /// </summary>
         public ConfigSection Section
         {
-            get { return this as ConfigSection ?? (this.Parent == null ? null : this.Parent.Section); }
+            get { return this as ConfigSection ?? this.parent?.Section; }
         }
 
         /// <summary>
@@ -78,7 +74,7 @@ namespace Telerik.Sitefinity.Configuration
         /// <summary>
         /// Gets the value of the property marked as key (<see cref="ConfigurationPropertyAttribute.IsKey"/>).
         /// </summary>
-        public virtual object GetKey()
+        public object GetKey()
         {
             var key = Properties(this.GetType()).FirstOrDefault(p => p.Value.GetCustomAttribute<ConfigurationPropertyAttribute>().IsKey);
             return key.Key == null ? null : this[key.Key];
@@ -195,14 +191,6 @@ namespace Telerik.Sitefinity.Configuration
         }
 
         /// <summary>
-        /// Gets the number of elements.
-        /// </summary>
-        public int Count
-        {
-            get { return this.Values.Count; }
-        }
-
-        /// <summary>
         /// Gets the element with the key, or null; setting replaces the element with that key (or adds it).
         /// </summary>
         public TElement this[TKey key]
@@ -315,22 +303,17 @@ namespace Telerik.Sitefinity.Configuration
         public static T Get<T>()
             where T : ConfigSection, new()
         {
-            return (T)Get(typeof(T));
-        }
-
-        internal static ConfigSection Get(Type sectionType)
-        {
             lock (Sections)
             {
                 ConfigSection section;
-                if (!Sections.TryGetValue(sectionType, out section))
+                if (!Sections.TryGetValue(typeof(T), out section))
                 {
-                    section = (ConfigSection)Activator.CreateInstance(sectionType);
-                    Sections.Add(sectionType, section);
+                    section = new T();
+                    Sections.Add(typeof(T), section);
                     section.OnCreated();
                 }
 
-                return section;
+                return (T)section;
             }
         }
 
@@ -459,7 +442,7 @@ namespace Telerik.Sitefinity.Configuration
         [ConfigurationProperty("parameters")]
         public NameValueCollection Parameters
         {
-            get { return (NameValueCollection)this["parameters"] ?? (NameValueCollection)(this["parameters"] = new NameValueCollection()); }
+            get { return (NameValueCollection)this["parameters"]; }
             set { this["parameters"] = value; }
         }
     }

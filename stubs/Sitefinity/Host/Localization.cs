@@ -25,17 +25,11 @@ namespace Telerik.Sitefinity.Localization
         }
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="Resource"/> class.
+        /// Initializes a new instance of the <see cref="Resource"/> class (the values come from the class itself).
         /// </summary>
         public Resource(ResourceDataProvider dataProvider)
         {
-            this.DataProvider = dataProvider;
         }
-
-        /// <summary>
-        /// Gets the data provider of the resources.
-        /// </summary>
-        public ResourceDataProvider DataProvider { get; private set; }
 
         /// <summary>
         /// Gets the value of the resource entry with the key.
@@ -63,8 +57,6 @@ namespace Telerik.Sitefinity.Localization
     /// </summary>
     public static class Res
     {
-        private static readonly HashSet<Type> Registered = new HashSet<Type>();
-
         /// <summary>
         /// Gets the value of the entry with the key in the resource class.
         /// </summary>
@@ -75,15 +67,11 @@ namespace Telerik.Sitefinity.Localization
         }
 
         /// <summary>
-        /// Registers a resource class.
+        /// Registers a resource class (nothing to keep: <see cref="Get{TRes}"/> reads the class itself).
         /// </summary>
         public static void RegisterResource<TRes>()
             where TRes : Resource, new()
         {
-            lock (Registered)
-            {
-                Registered.Add(typeof(TRes));
-            }
         }
     }
 
@@ -219,7 +207,7 @@ namespace Telerik.Sitefinity.Localization.Configuration
             foreach (var name in new[] { "en", "de" })
             {
                 var culture = CultureInfo.GetCultureInfo(name);
-                this.Cultures.Add(new CultureElement(this.Cultures) { Key = name, Culture = name, UICulture = name, DisplayName = culture.DisplayName });
+                this.Cultures.Add(new CultureElement(this.Cultures) { Key = name, Culture = name, DisplayName = culture.DisplayName });
             }
         }
     }
@@ -251,14 +239,6 @@ namespace Telerik.Sitefinity.Localization.Configuration
         {
             get { return (string)this["culture"]; }
             set { this["culture"] = value; }
-        }
-
-        /// <summary>Gets or sets the UI culture name.</summary>
-        [ConfigurationProperty("uiCulture")]
-        public string UICulture
-        {
-            get { return (string)this["uiCulture"]; }
-            set { this["uiCulture"] = value; }
         }
 
         /// <summary>Gets or sets the display name.</summary>

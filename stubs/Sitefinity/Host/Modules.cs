@@ -15,12 +15,6 @@ namespace Telerik.Sitefinity.Services
         /// <summary>Started with the application.</summary>
         OnApplicationStart,
 
-        /// <summary>Started the first time it is used.</summary>
-        OnFirstCall,
-
-        /// <summary>Started manually.</summary>
-        Manual,
-
         /// <summary>Not started.</summary>
         Disabled
     }
@@ -59,20 +53,11 @@ namespace Telerik.Sitefinity.Services
     /// </summary>
     public interface IModule
     {
-        /// <summary>Gets the module name.</summary>
-        string Name { get; }
-
-        /// <summary>Gets the module title.</summary>
-        string Title { get; }
-
         /// <summary>Gets when the module starts.</summary>
         StartupType Startup { get; }
 
         /// <summary>Gets the id of the module's backend page.</summary>
         Guid LandingPageId { get; }
-
-        /// <summary>Gets the managers that the module uses.</summary>
-        Type[] Managers { get; }
 
         /// <summary>Initializes the module with its settings.</summary>
         void Initialize(ModuleSettings settings);
@@ -90,15 +75,6 @@ namespace Telerik.Sitefinity.Services
     public abstract class ModuleBase : IModule
     {
         /// <inheritdoc />
-        public string Name { get; private set; }
-
-        /// <inheritdoc />
-        public string Title { get; private set; }
-
-        /// <summary>Gets the module description.</summary>
-        public string Description { get; private set; }
-
-        /// <inheritdoc />
         public StartupType Startup { get; private set; }
 
         /// <inheritdoc />
@@ -107,7 +83,7 @@ namespace Telerik.Sitefinity.Services
             get { return Guid.Empty; }
         }
 
-        /// <inheritdoc />
+        /// <summary>Gets the managers that the module uses.</summary>
         public virtual Type[] Managers
         {
             get { return new Type[0]; }
@@ -116,9 +92,6 @@ namespace Telerik.Sitefinity.Services
         /// <inheritdoc />
         public virtual void Initialize(ModuleSettings settings)
         {
-            this.Name = settings.Name;
-            this.Title = settings.Title;
-            this.Description = settings.Description;
             this.Startup = settings.StartupType;
         }
 

@@ -25,7 +25,7 @@ namespace Telerik.Sitefinity.Multisite
     }
 
     /// <summary>
-    /// The current context: the current site, the multisite flag and the application's cultures.
+    /// The current context: the current site and the multisite flag.
     /// </summary>
     public class MultisiteContext
     {
@@ -49,14 +49,6 @@ namespace Telerik.Sitefinity.Multisite
             get { return false; }
         }
 
-        /// <summary>
-        /// Gets the application settings (cultures).
-        /// </summary>
-        public AppSettings AppSettings
-        {
-            get { return new AppSettings(); }
-        }
-
         internal IEnumerable<Site> Sites
         {
             get { return new[] { this.defaultSite.Value }; }
@@ -74,36 +66,8 @@ namespace Telerik.Sitefinity.Multisite
         /// </summary>
         public class SiteDataSourceLinkProxy
         {
-            /// <summary>Gets or sets the data source name.</summary>
-            public string DataSourceName { get; set; }
-
             /// <summary>Gets or sets the provider name.</summary>
             public string ProviderName { get; set; }
-
-            /// <summary>Gets or sets whether it is the default provider of the data source.</summary>
-            public bool IsDefault { get; set; }
-        }
-    }
-
-    /// <summary>
-    /// The application's cultures, from <see cref="ResourcesConfig"/>.
-    /// </summary>
-    public class AppSettings
-    {
-        /// <summary>
-        /// Gets the default front-end culture.
-        /// </summary>
-        public CultureInfo DefaultFrontendLanguage
-        {
-            get { return this.DefinedFrontendLanguages.First(); }
-        }
-
-        /// <summary>
-        /// Gets the front-end cultures.
-        /// </summary>
-        public CultureInfo[] DefinedFrontendLanguages
-        {
-            get { return Config.Get<ResourcesConfig>().Cultures.Values.Select(c => CultureInfo.GetCultureInfo(c.Culture)).ToArray(); }
         }
     }
 
@@ -203,13 +167,7 @@ namespace Telerik.Sitefinity.Multisite.Model
         /// <summary>Gets the site's content cultures.</summary>
         public CultureInfo[] PublicContentCultures
         {
-            get { return SystemManager.CurrentContext.AppSettings.DefinedFrontendLanguages; }
-        }
-
-        /// <summary>Gets the site's default culture.</summary>
-        public CultureInfo DefaultCulture
-        {
-            get { return SystemManager.CurrentContext.AppSettings.DefaultFrontendLanguage; }
+            get { return Config.Get<ResourcesConfig>().Cultures.Values.Select(c => CultureInfo.GetCultureInfo(c.Culture)).ToArray(); }
         }
 
         /// <summary>Gets the data source links of the site: null, the one site uses every provider.</summary>

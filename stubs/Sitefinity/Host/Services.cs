@@ -34,7 +34,7 @@ namespace Telerik.Sitefinity.Fluent.Modules
         /// </summary>
         public ModuleFacade Module(string moduleName)
         {
-            return new ModuleFacade(moduleName);
+            return new ModuleFacade();
         }
     }
 
@@ -43,14 +43,6 @@ namespace Telerik.Sitefinity.Fluent.Modules
     /// </summary>
     public class ModuleFacade
     {
-        internal ModuleFacade(string moduleName)
-        {
-            this.ModuleName = moduleName;
-        }
-
-        /// <summary>Gets the module name.</summary>
-        public string ModuleName { get; private set; }
-
         /// <summary>
         /// Starts the registrations made when the module initializes.
         /// </summary>
@@ -176,15 +168,12 @@ namespace Telerik.Sitefinity.Security
     /// </summary>
     public static class SecurityManager
     {
-        /// <summary>The id of the administrator.</summary>
-        internal static readonly Guid AdministratorId = new Guid("F669D9A7-009D-4D83-DDAA-000000000020");
-
         /// <summary>
-        /// Gets the id of the current user.
+        /// Gets the id of the current user (the administrator).
         /// </summary>
         public static Guid GetCurrentUserId()
         {
-            return AdministratorId;
+            return new Guid("F669D9A7-009D-4D83-DDAA-000000000020");
         }
     }
 }
@@ -203,14 +192,6 @@ namespace Telerik.Sitefinity.Utilities.TypeConverters
         /// </summary>
         public static Type ResolveType(string typeName)
         {
-            return ResolveType(typeName, true);
-        }
-
-        /// <summary>
-        /// Resolves the (full or assembly qualified) type name; returns null or throws when no type has it.
-        /// </summary>
-        public static Type ResolveType(string typeName, bool throwOnError)
-        {
             Type type = null;
             if (!string.IsNullOrWhiteSpace(typeName))
             {
@@ -225,7 +206,7 @@ namespace Telerik.Sitefinity.Utilities.TypeConverters
                     .FirstOrDefault(t => t != null);
             }
 
-            if (type == null && throwOnError)
+            if (type == null)
             {
                 throw new TypeLoadException(string.Format("Could not resolve the type '{0}'.", typeName));
             }

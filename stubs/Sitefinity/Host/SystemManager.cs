@@ -63,7 +63,7 @@ namespace Telerik.Sitefinity.Services
         /// </summary>
         public static void RestartApplication(OperationReason reason, SystemRestartFlags flags = SystemRestartFlags.Default, bool throwException = false)
         {
-            Log.Write(string.Format("Restarting the application ({0}).", reason == null ? null : reason.Key), ConfigurationPolicy.Trace);
+            Log.Write(string.Format("Restarting the application ({0}).", reason?.Key), ConfigurationPolicy.Trace);
             StartModules();
         }
 

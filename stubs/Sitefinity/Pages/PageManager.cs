@@ -22,22 +22,6 @@ namespace Telerik.Sitefinity.Modules.Pages
     public class PageManager : ManagerBase<PageDataProvider>
     {
         /// <summary>
-        /// Initializes a new instance of the <see cref="PageManager"/> class with the default provider.
-        /// </summary>
-        public PageManager()
-            : this(null, null)
-        {
-        }
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="PageManager"/> class with the named provider.
-        /// </summary>
-        public PageManager(string providerName)
-            : this(providerName, null)
-        {
-        }
-
-        /// <summary>
         /// Initializes a new instance of the <see cref="PageManager"/> class with the named provider in a named transaction.
         /// </summary>
         public PageManager(string providerName, string transactionName)
@@ -398,7 +382,6 @@ namespace Telerik.Sitefinity.Modules.Pages
             pageData.Controls.Clear();
             master.Controls.ToList().ForEach(c => pageData.Controls.Add(c.CopyAs<PageControl>()));
             pageData.Visible = true;
-            pageData.PublicationDate = DateTime.UtcNow;
             return pageData;
         }
 

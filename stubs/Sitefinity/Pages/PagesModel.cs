@@ -35,9 +35,6 @@ namespace Telerik.Sitefinity.Pages.Model
         /// <summary>Not decided: one page data for all cultures.</summary>
         NotSet,
 
-        /// <summary>One page data shared by all cultures.</summary>
-        Synced,
-
         /// <summary>One page data per culture.</summary>
         Split
     }
@@ -60,11 +57,6 @@ namespace Telerik.Sitefinity.Pages.Model
     public class PageNode : IDataItem, ILocalizable, IDynamicFieldsContainer, IOrganizable, IFieldStore
     {
         private readonly Dictionary<string, object> fields = new Dictionary<string, object>();
-
-        internal PageNode()
-        {
-            this.DateCreated = this.LastModified = DateTime.UtcNow;
-        }
 
         /// <summary>Gets the id.</summary>
         public Guid Id { get; internal set; }
@@ -238,9 +230,6 @@ namespace Telerik.Sitefinity.Pages.Model
         /// <summary>Gets or sets whether the page is published.</summary>
         public bool Visible { get; set; }
 
-        /// <summary>Gets or sets the last publication date.</summary>
-        public DateTime PublicationDate { get; set; }
-
         /// <summary>Gets or sets the description for search engines.</summary>
         [UserFriendlyDataType(UserFriendlyDataType.LongText)]
         public Lstring Description
@@ -396,8 +385,7 @@ namespace Telerik.Sitefinity.Pages.Model
 
         internal T CopyAs<T>() where T : ControlData, new()
         {
-            var copy = new T { ObjectType = this.ObjectType, PlaceHolder = this.PlaceHolder, PlaceHolders = this.PlaceHolders, Caption = this.Caption, SiblingId = this.SiblingId };
-            copy.Id = this.Id;
+            var copy = new T { ObjectType = this.ObjectType, PlaceHolder = this.PlaceHolder, PlaceHolders = this.PlaceHolders, Caption = this.Caption, SiblingId = this.SiblingId, Id = this.Id };
             this.Properties.ToList().ForEach(p => copy.Properties.Add(p.Copy()));
             return copy;
         }

@@ -29,43 +29,31 @@ namespace Telerik.Sitefinity.Modules.Pages
         // Feather's grid control lives in an assembly of its own, loaded when a grid is first instantiated.
         private const string FeatherGridControlType = "Telerik.Sitefinity.Frontend.GridSystem.GridControl, Telerik.Sitefinity.Frontend.ContentBlock";
 
-        private static readonly object Sync = new object();
-        private static bool initialized;
-
         /// <summary>
-        /// Runs once: maps the pages model types to the page manager, creates the front-end root node
+        /// Maps the pages model types to the page manager, creates the front-end root node
         /// (id <see cref="SiteInitializer.CurrentFrontendRootNodeId"/>), a Web Forms and a Feather page template.
         /// </summary>
         internal static void Initialize()
         {
-            lock (Sync)
-            {
-                if (initialized)
-                {
-                    return;
-                }
+            ManagerBase.RegisterMappedManager(t => t != null && t.Namespace == typeof(PageNode).Namespace, p => PageManager.GetManager(p));
 
-                initialized = true;
-                ManagerBase.RegisterMappedManager(t => t != null && t.Namespace == typeof(PageNode).Namespace, p => PageManager.GetManager(p));
+            var manager = PageManager.GetManager();
+            var root = manager.Provider.CreateNode(SiteInitializer.CurrentFrontendRootNodeId, NodeType.Group);
+            root.RootNodeId = root.Id;
+            root.Name = "Pages";
+            root.Title = "Pages";
+            root.UrlName = "pages";
 
-                var manager = PageManager.GetManager();
-                var root = manager.Provider.CreateNode(SiteInitializer.CurrentFrontendRootNodeId, NodeType.Group);
-                root.RootNodeId = root.Id;
-                root.Name = "Pages";
-                root.Title = "Pages";
-                root.UrlName = "pages";
+            var webForms = manager.CreateTemplate("Two columns (Web Forms)", PageTemplateFramework.Hybrid);
+            webForms.Controls.Add(manager.CreateControl<TemplateControl>(new LayoutControl { ID = "T001", Layout = WebFormsLayout }, TemplatePlaceHolder));
 
-                var webForms = manager.CreateTemplate("Two columns (Web Forms)", PageTemplateFramework.Hybrid);
-                webForms.Controls.Add(manager.CreateControl<TemplateControl>(new LayoutControl { ID = "T001", Layout = WebFormsLayout }, TemplatePlaceHolder));
+            // Feather's grid control is a layout control: recorded as one, then typed as the grid.
+            var feather = manager.CreateTemplate("Two columns (Feather)", PageTemplateFramework.Mvc);
+            var grid = manager.CreateControl<TemplateControl>(new LayoutControl { ID = "T002", Layout = FeatherGrid }, TemplatePlaceHolder);
+            grid.ObjectType = FeatherGridControlType;
+            feather.Controls.Add(grid);
 
-                // Feather's grid control is a layout control: recorded as one, then typed as the grid.
-                var feather = manager.CreateTemplate("Two columns (Feather)", PageTemplateFramework.Mvc);
-                var grid = manager.CreateControl<TemplateControl>(new LayoutControl { ID = "T002", Layout = FeatherGrid }, TemplatePlaceHolder);
-                grid.ObjectType = FeatherGridControlType;
-                feather.Controls.Add(grid);
-
-                manager.SaveChanges();
-            }
+            manager.SaveChanges();
         }
     }
 }

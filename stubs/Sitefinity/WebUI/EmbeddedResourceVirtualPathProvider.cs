@@ -19,20 +19,6 @@ namespace Telerik.Sitefinity.Abstractions.VirtualPath
     /// </summary>
     public class EmbeddedResourceVirtualPathProvider : VirtualPathProvider
     {
-        private static bool registered;
-
-        /// <summary>
-        /// Registers the provider with the hosting environment, once.
-        /// </summary>
-        internal static void Register()
-        {
-            if (!EmbeddedResourceVirtualPathProvider.registered)
-            {
-                HostingEnvironment.RegisterVirtualPathProvider(new EmbeddedResourceVirtualPathProvider());
-                EmbeddedResourceVirtualPathProvider.registered = true;
-            }
-        }
-
         /// <inheritdoc />
         public override bool FileExists(string virtualPath)
         {
@@ -57,7 +43,7 @@ namespace Telerik.Sitefinity.Abstractions.VirtualPath
             var path = VirtualPathUtility.ToAppRelative(virtualPath);
             foreach (var element in Config.Get<VirtualPathSettingsConfig>().VirtualPaths.Values)
             {
-                if (element.ResolverName != "EmbeddedResourceResolver" || element.VirtualPath == null || !element.VirtualPath.EndsWith("*"))
+                if (element.ResolverName != "EmbeddedResourceResolver" || !element.VirtualPath.EndsWith("*"))
                 {
                     continue;
                 }
@@ -66,8 +52,7 @@ namespace Telerik.Sitefinity.Abstractions.VirtualPath
                 if (path.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                 {
                     var name = path.Substring(prefix.Length);
-                    var assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == element.ResourceLocation)
-                        ?? Assembly.Load(element.ResourceLocation);
+                    var assembly = Assembly.Load(element.ResourceLocation);
                     if (assembly.GetManifestResourceNames().Contains(name))
                     {
                         return Tuple.Create(assembly, name);

@@ -35,10 +35,7 @@ namespace Telerik.Web.UI
         /// </summary>
         public IList<RadPageView> PageViews
         {
-            get
-            {
-                return this.Controls.OfType<RadPageView>().ToList();
-            }
+            get { return this.Controls.OfType<RadPageView>().ToList(); }
         }
 
         /// <summary>
@@ -46,10 +43,7 @@ namespace Telerik.Web.UI
         /// </summary>
         protected override HtmlTextWriterTag TagKey
         {
-            get
-            {
-                return HtmlTextWriterTag.Div;
-            }
+            get { return HtmlTextWriterTag.Div; }
         }
 
         /// <summary>
@@ -76,10 +70,7 @@ namespace Telerik.Web.UI
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            if (this.ID == null)
-            {
-                this.EnsureID();
-            }
+            this.EnsureID();
 
             ScriptManager.GetCurrent(this.Page).RegisterScriptControl(this);
             ScriptManager.RegisterStartupScript(this, typeof(RadMultiPage), "RadMultiPage", RadMultiPage.ClientType, true);
@@ -116,10 +107,7 @@ namespace Telerik.Web.UI
         /// </summary>
         protected override HtmlTextWriterTag TagKey
         {
-            get
-            {
-                return HtmlTextWriterTag.Div;
-            }
+            get { return HtmlTextWriterTag.Div; }
         }
     }
 }

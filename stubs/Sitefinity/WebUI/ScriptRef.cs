@@ -9,9 +9,6 @@ namespace Telerik.Sitefinity.Modules.Pages
     [Flags]
     public enum ScriptRef
     {
-        /// <summary>No script.</summary>
-        Empty = 0,
-
         /// <summary>The ASP.NET AJAX client library.</summary>
         MicrosoftAjax = 1,
 

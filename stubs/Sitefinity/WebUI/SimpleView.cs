@@ -13,23 +13,12 @@ namespace Telerik.Sitefinity.Web.UI
     /// </summary>
     public abstract class SimpleView : CompositeControl
     {
-        private string layoutTemplatePath;
         private GenericContainer container;
 
         /// <summary>
         /// Gets or sets the virtual path of the layout template.
         /// </summary>
-        public virtual string LayoutTemplatePath
-        {
-            get
-            {
-                return this.layoutTemplatePath;
-            }
-            set
-            {
-                this.layoutTemplatePath = value;
-            }
-        }
+        public virtual string LayoutTemplatePath { get; set; }
 
         /// <summary>
         /// Gets the name of the embedded layout template.
@@ -53,10 +42,7 @@ namespace Telerik.Sitefinity.Web.UI
         /// </summary>
         protected override HtmlTextWriterTag TagKey
         {
-            get
-            {
-                return HtmlTextWriterTag.Div;
-            }
+            get { return HtmlTextWriterTag.Div; }
         }
 
         /// <summary>
@@ -70,10 +56,7 @@ namespace Telerik.Sitefinity.Web.UI
         /// </summary>
         protected override void CreateChildControls()
         {
-            if (this.ID == null)
-            {
-                this.EnsureID();
-            }
+            this.EnsureID();
 
             this.Controls.Clear();
             this.container = new GenericContainer();
@@ -112,7 +95,7 @@ namespace Telerik.Sitefinity.Web.UI
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
-            this.CurrentScriptManager().RegisterScriptControl(this);
+            ScriptManager.GetCurrent(this.Page).RegisterScriptControl(this);
         }
 
         /// <summary>
@@ -121,18 +104,7 @@ namespace Telerik.Sitefinity.Web.UI
         protected override void Render(HtmlTextWriter writer)
         {
             base.Render(writer);
-            this.CurrentScriptManager().RegisterScriptDescriptors(this);
-        }
-
-        private ScriptManager CurrentScriptManager()
-        {
-            var scriptManager = ScriptManager.GetCurrent(this.Page);
-            if (scriptManager == null)
-            {
-                throw new InvalidOperationException("A ScriptManager is required on the page.");
-            }
-
-            return scriptManager;
+            ScriptManager.GetCurrent(this.Page).RegisterScriptDescriptors(this);
         }
     }
 
