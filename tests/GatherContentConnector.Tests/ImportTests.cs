@@ -293,6 +293,37 @@ namespace GatherContentConnector.Tests
             Assert.Empty(GetProduct(Id(logs[602]))?.Title.ToString() ?? string.Empty);
         }
 
+        [Fact]
+        public void SubscribersSeeAndMayCancelPageContentApplyingAndPageControlAdding()
+        {
+            var type = this.host.Get("/gathercontent/types", $"SitefinitySiteId={this.host.SiteId}")["Items"].First(t => t["Fields"].Any(f => (string)f["Identifier"] == "Layout.T001_Col00"));
+            var mapping = this.host.SaveMapping("Import: page events", 403, (string)type["FullTypeName"], Fields("el1700000403001", "PageNode.Title", "el1700000403003", "Layout.T001_Col00"));
+            var adding = new List<string>();
+            SitefinityEventHandler<IPageControlAdding> controlAdding = e => { adding.Add(e.Placeholder + " " + e.Value); e.Cancel = true; };
+            SitefinityEventHandler<IPageContentApplying> contentApplying = e => e.Cancel = true;
+            Guid controlsCancelled, contentCancelled;
+            EventHub.Subscribe(controlAdding);
+            try
+            {
+                controlsCancelled = this.ImportOne(605, mapping);
+                EventHub.Subscribe(contentApplying);
+                contentCancelled = this.ImportOne(606, mapping);
+            }
+            finally
+            {
+                EventHub.Unsubscribe(controlAdding);
+                EventHub.Unsubscribe(contentApplying);
+            }
+
+            // The first page's control was offered to the subscriber, which kept it off the page; the page's own fields
+            // were set. The second page's content was cancelled before any control was offered.
+            Assert.Equal("T001_Col00 <h2>Who we are</h2><p>A small team that loves the sea.</p>", Assert.Single(adding));
+            var pages = PageManager.GetManager();
+            Assert.Equal("About us", pages.GetPageNode(controlsCancelled).Title.ToString());
+            Assert.DoesNotContain(pages.GetPageNode(controlsCancelled).GetPageData().Controls, c => c.PlaceHolder == "T001_Col00");
+            Assert.DoesNotContain(pages.GetPageNode(contentCancelled).GetPageData().Controls, c => c.PlaceHolder == "T001_Col00");
+        }
+
         private static Dictionary<string, string> Fields(params string[] pairs) => Enumerable.Range(0, pairs.Length / 2).ToDictionary(i => pairs[2 * i], i => pairs[2 * i + 1]);
 
         private static Dictionary<int, string> All(string status) => new[] { 301, 302, 303, 304 }.ToDictionary(s => s, s => status);
