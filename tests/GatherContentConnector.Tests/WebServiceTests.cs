@@ -102,17 +102,20 @@ namespace GatherContentConnector.Tests
         [Fact]
         public void ParentItemsAreTheBlogsForBlogPosts()
         {
+            // Two blogs at least, so that a page of one shows the paging.
             var blogs = BlogsManager.GetManager();
             var blog = blogs.CreateBlog();
             blog.Title = "WebService: blog";
+            blogs.CreateBlog().Title = "WebService: other blog";
             blogs.SaveChanges();
 
             var query = this.Site + "&Type=Telerik.Sitefinity.Blogs.Model.BlogPost";
-            var parents = this.host.Get("/gathercontent/parentItems", query)["Items"];
-            Assert.Contains(parents, p => (Guid)p["Id"] == blog.Id && (string)p["Title"] == "WebService: blog");
-            Assert.Equal(blogs.GetBlogs().Count(), parents.Count());
-            Assert.Single(this.host.Get("/gathercontent/parentItems", query + "&Take=1")["Items"]);
-            Assert.Equal(parents.Count() - 1, this.host.Get("/gathercontent/parentItems", query + "&Skip=1")["Items"].Count());
+            var listed = this.host.Get("/gathercontent/parentItems", query)["Items"];
+            Assert.Contains(listed, p => (Guid)p["Id"] == blog.Id && (string)p["Title"] == "WebService: blog");
+            var parents = listed.Select(p => (Guid)p["Id"]).ToList();
+            Assert.Equal(blogs.GetBlogs().Select(b => b.Id).OrderBy(id => id), parents.OrderBy(id => id));
+            Assert.Equal(parents.Take(1), this.host.Get("/gathercontent/parentItems", query + "&Take=1")["Items"].Select(p => (Guid)p["Id"]));
+            Assert.Equal(parents.Skip(1), this.host.Get("/gathercontent/parentItems", query + "&Skip=1")["Items"].Select(p => (Guid)p["Id"]));
         }
 
         [Fact]
@@ -168,7 +171,9 @@ namespace GatherContentConnector.Tests
 
             Assert.Equal(new[] { 601, 603, 602 }, ItemIds(this.host.Get("/gathercontent/items/201", query + "&SortField=Item.Name")["Items"]));
             Assert.Equal(new[] { 603, 602, 601 }, ItemIds(this.host.Get("/gathercontent/items/201", query + "&SortField=Item.CreatedAt&SortDir=desc")["Items"]));
-            Assert.Equal(new[] { 603, 601, 602 }, ItemIds(this.host.Get("/gathercontent/items/201", query + "&SortField=Item.UpdatedAt")["Items"]));
+            // An import may have changed an item's status, and so its last update: the order is that of the dates listed.
+            var byUpdate = items.OrderBy(i => (DateTime)i["Item"]["updated_at"]["date"]).Select(i => (int)i["Item"]["id"]);
+            Assert.Equal(byUpdate, ItemIds(this.host.Get("/gathercontent/items/201", query + "&SortField=Item.UpdatedAt")["Items"]));
 
             var page = this.host.Get("/gathercontent/items/201", query + "&SortField=Item.Name&Skip=1&Take=1");
             Assert.Equal(new[] { 603 }, ItemIds(page["Items"]));

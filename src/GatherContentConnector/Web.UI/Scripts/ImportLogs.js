@@ -11,6 +11,7 @@ Type.registerNamespace('GatherContentConnector.Web.UI.Widgets');
             this._skip = 0;
             this.on('gcPrev', 'click', function () { this._skip = Math.max(0, this._skip - this.take()); this.refresh(); });
             this.on('gcNext', 'click', function () { this._skip += this.take(); this.refresh(); });
+            this.on('gcTake', 'change', function () { this._skip = 0; this.refresh(); });
         },
 
         take: function () {
