@@ -35,7 +35,16 @@
         var moduleBuilder = ModuleBuilderManager.GetManager();
         var products = moduleBuilder.CreateDynamicModule("Products");
         var product = moduleBuilder.CreateDynamicModuleType(products, "Telerik.Sitefinity.DynamicTypes.Model.Products", "Product");
-        moduleBuilder.CreateDynamicModuleField(product, "Price", FieldType.Currency);
+        moduleBuilder.CreateDynamicModuleField(product, "Price", FieldType.Currency).DecimalPlacesCount = 2;
+        moduleBuilder.CreateDynamicModuleField(product, "LaunchDate", FieldType.DateTime);
+        moduleBuilder.CreateDynamicModuleField(product, "Colour", FieldType.Choices).Choices =
+            "<choices><choice value=\"Red\" text=\"Red\"/><choice value=\"Blue\" text=\"Blue\"/><choice value=\"Green\" text=\"Green\"/></choices>";
+        moduleBuilder.CreateDynamicModuleField(product, "Sizes", FieldType.MultipleChoice).Choices =
+            "<choices><choice value=\"S\" text=\"S\"/><choice value=\"M\" text=\"M\"/><choice value=\"L\" text=\"L\"/></choices>";
+        moduleBuilder.CreateDynamicModuleField(product, "InStock", FieldType.YesNo);
+        var photo = moduleBuilder.CreateDynamicModuleField(product, "Photo", FieldType.RelatedMedia);
+        photo.RelatedType = "Telerik.Sitefinity.Libraries.Model.Image";
+        photo.RelatedProviders = "sf-site-default-provider";
         moduleBuilder.SaveChanges();
     }
 </script>

@@ -8,14 +8,12 @@ using GatherContentConnector.Data;
 using GatherContentConnector.Impl.Importers;
 using GatherContentConnector.Impl.PropertyTransformers;
 using GatherContentConnector.Web.Services.Model;
-using Telerik.Sitefinity.Data.Metadata;
 using Telerik.Sitefinity.DynamicModules;
 using Telerik.Sitefinity.DynamicModules.Builder;
 using Telerik.Sitefinity.DynamicModules.Builder.Model;
 using Telerik.Sitefinity.DynamicModules.Model;
 using Telerik.Sitefinity.GenericContent.Model;
 using Telerik.Sitefinity.Libraries.Model;
-using Telerik.Sitefinity.Metadata.Model;
 using Telerik.Sitefinity.Model;
 using Telerik.Sitefinity.Modules.GenericContent.Web.UI;
 using Telerik.Sitefinity.Modules.Libraries;
@@ -59,13 +57,10 @@ namespace GatherContentConnector.Tests
                     builder.CreateDynamicModuleField(type, "Sizes", FieldType.MultipleChoice).Choices = "<choices><choice value=\"s\" text=\"S\"/><choice value=\"m\" text=\"M\"/><choice value=\"l\" text=\"L\"/></choices>";
                     builder.CreateDynamicModuleField(type, "Category", FieldType.Classification).TaxonomyId = TaxonomyManager.CategoriesTaxonomyId;
                     builder.CreateDynamicModuleField(type, "Tags", FieldType.Classification).TaxonomyId = TaxonomyManager.TagsTaxonomyId;
+                    var photo = builder.CreateDynamicModuleField(type, "Photo", FieldType.RelatedMedia);
+                    photo.RelatedType = typeof(Image).FullName;
+                    photo.RelatedProviders = "sf-site-default-provider";
                     builder.SaveChanges();
-
-                    // A related images field, as Sitefinity's field editor records it.
-                    var photo = new MetaField { FieldName = "Photo", Title = "Photo", ClrType = typeof(Image).FullName };
-                    new[] { "UserFriendlyDataType=RelatedMedia", "RelatedType=" + typeof(Image).FullName, "RelatedProviders=sf-site-default-provider" }.ToList()
-                        .ForEach(a => photo.MetaAttributes.Add(new MetaFieldAttribute { Name = a.Split('=')[0], Value = a.Split('=')[1] }));
-                    MetadataManager.GetManager().GetMetaType(Namespace, "Record").Fields.Add(photo);
                 }
             }
         }

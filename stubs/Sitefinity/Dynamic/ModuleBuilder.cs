@@ -40,7 +40,10 @@ namespace Telerik.Sitefinity.DynamicModules.Builder.Model
         Currency,
 
         /// <summary>Taxa of the field's taxonomy.</summary>
-        Classification
+        Classification,
+
+        /// <summary>Media items (images, videos or documents) related to the item.</summary>
+        RelatedMedia
     }
 
     /// <summary>
@@ -117,6 +120,12 @@ namespace Telerik.Sitefinity.DynamicModules.Builder.Model
 
         /// <summary>Gets or sets the taxonomy of a classification field.</summary>
         public Guid TaxonomyId { get; set; }
+
+        /// <summary>Gets or sets the full name of the media type of a related media field.</summary>
+        public string RelatedType { get; set; }
+
+        /// <summary>Gets or sets the provider of the media of a related media field.</summary>
+        public string RelatedProviders { get; set; }
     }
 
     /// <summary>
@@ -246,7 +255,8 @@ namespace Telerik.Sitefinity.DynamicModules.Builder
                 { FieldType.YesNo, typeof(bool) },
                 { FieldType.DateTime, typeof(DateTime) },
                 { FieldType.Currency, typeof(decimal) },
-                { FieldType.Classification, typeof(TrackedList<Guid>) }
+                { FieldType.Classification, typeof(TrackedList<Guid>) },
+                { FieldType.RelatedMedia, typeof(Guid[]) }
             };
             var metaField = new MetaField
             {
@@ -258,6 +268,12 @@ namespace Telerik.Sitefinity.DynamicModules.Builder
                 DBScale = field.FieldType == FieldType.Currency ? field.DecimalPlacesCount.ToString() : null
             };
             metaField.MetaAttributes.Add(new MetaFieldAttribute { Name = "UserFriendlyDataType", Value = field.FieldType.ToString() });
+            if (field.FieldType == FieldType.RelatedMedia)
+            {
+                metaField.MetaAttributes.Add(new MetaFieldAttribute { Name = "RelatedType", Value = field.RelatedType });
+                metaField.MetaAttributes.Add(new MetaFieldAttribute { Name = "RelatedProviders", Value = field.RelatedProviders });
+            }
+
             return metaField;
         }
     }

@@ -1,5 +1,5 @@
 <%@ Control Language="C#" LinePragmas="false" %>
-<%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Sitefinity" %>
+<%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Web.UI" %>
 <%@ Register TagPrefix="gc" Namespace="GatherContentConnector.Web.UI.Widgets" Assembly="GatherContentConnector" %>
 <style>
     .gcTabs a { display: inline-block; padding: 4px 10px; border: 1px solid #999; text-decoration: none; }
