@@ -79,6 +79,12 @@ namespace GatherContentConnector.Tests
             Assert.Equal("Summer concert", item.Title.ToString());
             Assert.Contains("chamber music", item.Content.ToString());
             Assert.Equal(calendar.Id, item.Parent.Id);
+
+            // An event whose GatherContent parent is imported with it still goes into the mapping's calendar.
+            var pages = this.host.SaveMapping("Import: events from pages", 403, typeof(Event).FullName, Fields("el1700000403001", "Title"), parentId: calendar.Id);
+            var logs = this.Logs(this.host.Import(new[] { Pair(605, pages), Pair(606, pages) }, hierarchy: true));
+            Assert.False((bool)logs[606]["HasError"], (string)logs[606]["ErrorMessage"]);
+            Assert.Equal(calendar.Id, EventsManager.GetManager().GetEvent(Id(logs[606])).Parent.Id);
         }
 
         [Fact]
@@ -135,7 +141,7 @@ namespace GatherContentConnector.Tests
         [Fact]
         public void ListsAndListItemsJobsInAHierarchyImport()
         {
-            var list = this.host.SaveMapping("Import: lists", 404, typeof(List).FullName, Fields("el1700000404001", "Title", "el1700000404002", "Description"));
+            var list = this.host.SaveMapping("Import: lists", 404, typeof(List).FullName, Fields("el1700000404001", "Title", "el1700000404002", "Description"), All("Published"));
             var question = this.host.SaveMapping("Import: list items", 405, typeof(ListItem).FullName, Fields("el1700000405001", "Title", "el1700000405002", "Content"));
 
             // The list first, then its items: each item goes into the list made from its GatherContent parent.
@@ -147,6 +153,10 @@ namespace GatherContentConnector.Tests
             Assert.Equal(new[] { "How do I book a ticket?", "Can I bring my dog?" }, items.Select(i => i.Title.ToString()));
             Assert.Contains("on a lead", items[1].Content.ToString());
             Assert.All(items, i => Assert.Equal(Id(logs[607]), i.Parent.Id));
+
+            // The list, imported and published, is offered once as the parent of list items.
+            var parents = this.host.Get("/gathercontent/parentItems", $"SitefinitySiteId={this.host.SiteId}&Type={typeof(ListItem).FullName}")["Items"];
+            Assert.Equal(Id(logs[607]), (Guid)Assert.Single(parents, p => (string)p["Title"] == "Frequently asked questions")["Id"]);
         }
 
         [Fact]

@@ -111,6 +111,13 @@ namespace GatherContentConnector.Tests
             Assert.True(LibrariesManager.GetManager().Download(first).Length > 0);
             Assert.Equal(first.Id, again.Id);
             Assert.Single(LibrariesManager.GetManager().GetImages().ToList(), i => i.UrlName.ToString() == first.UrlName.ToString() && i.Status == ContentLifecycleStatus.Master);
+
+            // A file of a kind that the field doesn't take fails the item: a PDF is no image.
+            var pdf = this.host.SaveMapping("Transformers " + Guid.NewGuid(), 402, TypeName, new Dictionary<string, string> { ["el1700000402001"] = "Title", ["el1700000402010"] = "Photo" });
+            var importId = this.host.Import(new[] { new KeyValuePair<int, string>(604, pdf) });
+            var log = ImportLogManager.GetManager().GetImportLogs().Single(l => l.ImportSessionId == importId && l.SitefinityType == TypeName);
+            Assert.True(log.HasError);
+            Assert.Contains("Unsupported related media extension", log.ErrorMessage);
         }
 
         [Fact]

@@ -364,7 +364,7 @@ namespace GatherContentConnector.Impl
             }
             else if (typeName == typeof(ListItem).FullName)
             {
-                items = ListsManager.GetManager(provider).GetLists().ToList().Select(l => new ParentItemProxy { Id = l.Id, Title = l.Title.ToString() });
+                items = ListsManager.GetManager(provider).GetLists().Where(l => l.Status == ContentLifecycleStatus.Master).ToList().Select(l => new ParentItemProxy { Id = l.Id, Title = l.Title.ToString() });
             }
             else if (typeName == typeof(PageNode).FullName)
             {

@@ -15,19 +15,19 @@ namespace GatherContentConnector.Impl.PropertyTransformers
 {
     internal partial class PageMediaTransformer : IGCPropertyTransformer
     {
-        private LibrariesManager libraryManager { get; set; }
-        private string mediaProvider { get; set; }
+        protected LibrariesManager libraryManager { get; set; }
+        protected string mediaProvider { get; set; }
         private List<File> GCFieldFiles { get; set; }
-        private Type MediaItemType { get; set; }
+        protected Type MediaItemType { get; set; }
         private Element GCField { get; set; }
-        private string[] AllowedFileExtensions { get; set; }
+        protected string[] AllowedFileExtensions { get; set; }
         private string[] ImageDefaultAllowedFileExtensions { get; set; }
         private string[] VideoDefaultAllowedFileExtensions { get; set; }
         private string[] FilesDefaultAllowedFileExtensions { get; set; }
 
         protected bool IsExistingMediaItem { get; set; }
 
-        public object[] Transform(Item gcItem, string gcFieldName, ContentTypeField sfPropertyTypeInfo = null)
+        public virtual object[] Transform(Item gcItem, string gcFieldName, ContentTypeField sfPropertyTypeInfo = null)
         {
             LoadDefaultAllowedExtensionsForMediaTypes();
             PrepareForTransformation(gcItem, gcFieldName);

@@ -95,7 +95,7 @@ namespace GatherContentConnector.Impl.Importers
         }
 
         /// <summary>
-        /// Sets the calendar of the event: the one selected in the mapping, or the imported parent in a hierarchy import.
+        /// Sets the calendar of the event: the one selected in the mapping.
         /// </summary>
         /// <exception cref="ArgumentException">You should have at least one created calendar then select it in the mapping.</exception>
         /// <exception cref="System.Exception"></exception>
@@ -104,12 +104,6 @@ namespace GatherContentConnector.Impl.Importers
             try
             {
                 var calendarId = new Guid(this.Mapping.ParentId);
-
-                if (this.IsHierarchicalImport && this.ParentImportLog != null)
-                {
-                    calendarId = this.ParentImportLog.SitefinityId;
-                }
-
                 if (calendarId == Guid.Empty)
                 {
                     throw new ArgumentException("You should have at least one created calendar then select it in the mapping.");
