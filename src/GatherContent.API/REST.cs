@@ -299,12 +299,9 @@ namespace GatherContent.API
         /// <param name="parameters">Optional HTTP parameters</param>
         public async Task PostItemConfigAsync(Item item, IEnumerable<KeyValuePair<string, string>> parameters = null)
         {
-            List<KeyValuePair<string, string>> newParams = parameters != null ? parameters.ToList() : new List<KeyValuePair<string, string>>();
             string itemConfig = Newtonsoft.Json.JsonConvert.SerializeObject(item.Config);
             string newConfig = GetBase64Representation(itemConfig);
-            newParams.Add(new KeyValuePair<string, string>("config", newConfig));
-            parameters = newParams.AsEnumerable();
-            await PostAsJsonAsync(string.Format("items/{0}/save", item.Id), null, parameters).ConfigureAwait(false);
+            await PostAsJsonAsync(string.Format("items/{0}/save", item.Id), new { config = newConfig }, parameters).ConfigureAwait(false);
         }
 
         /// <summary>

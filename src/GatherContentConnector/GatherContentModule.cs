@@ -133,7 +133,7 @@ namespace GatherContentConnector
             base.Upgrade(initializer, upgradeFrom);
 
             var assemblyVersion = this.GetType().Assembly.GetName().Version;
-            if (assemblyVersion < version1_3_0_0)
+            if (upgradeFrom < version1_3_0_0 && assemblyVersion >= version1_3_0_0)
             {
                 moduleHelper.UpgradeModuleVersionTo1_3_0_0(initializer);
             }

@@ -266,7 +266,10 @@ namespace GatherContentConnector.Tests
             var broken = this.host.SaveMapping("Import: field gone", 401, Product, Fields("el1700000401001", "Title", "el1700000401099", "Description"));
             var news = this.host.SaveMapping("Import: news beside a failure", 401, typeof(NewsItem).FullName, Article);
 
-            var logs = this.Logs(this.host.Import(new[] { Pair(603, broken), Pair(601, news) }));
+            // An item that fails before its log is made (a language that no culture has) doesn't stop the items after it.
+            var unknownLanguage = this.host.SaveMapping("Import: unknown language", 401, Product, Fields("el1700000401001", "Title"), language: "xx-NOPE");
+
+            var logs = this.Logs(this.host.Import(new[] { Pair(602, unknownLanguage), Pair(603, broken), Pair(601, news) }));
             Assert.True((bool)logs[603]["HasError"]);
             Assert.Contains("Cannot find a field with name 'el1700000401099'", (string)logs[603]["ErrorMessage"]);
             Assert.Null(GetProduct(Id(logs[603])));

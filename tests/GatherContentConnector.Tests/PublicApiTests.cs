@@ -56,6 +56,7 @@ namespace GatherContentConnector.Tests
 
             Assert.Equal("EventStart", type.Fields.FieldNameFromFieldLabel("Event Start"));
             Assert.Equal("ContactWeb", type.Fields.FieldNameFromFieldLabel("Contact Website"));
+            Assert.Null(type.Fields.FieldNameFromFieldLabel("No such field"));
         }
 
         [Fact]
@@ -85,6 +86,12 @@ namespace GatherContentConnector.Tests
                 item.Config[0].Elements.Single(e => e.Label == "Answer").Value = "<p>Behind the station.</p>";
                 rest.PostItemConfigAsync(item).Wait();
                 Assert.Equal("<p>Behind the station.</p>", rest.GetItemByIdAsync(item.Id).Result.Config[0].Elements.Single(e => e.Label == "Answer").Value);
+
+                // A long configuration goes in the request's body: it doesn't fit in a URL.
+                var longAnswer = "<p>" + new string('x', 60000) + "</p>";
+                item.Config[0].Elements.Single(e => e.Label == "Answer").Value = longAnswer;
+                rest.PostItemConfigAsync(item).Wait();
+                Assert.Equal(longAnswer, rest.GetItemByIdAsync(item.Id).Result.Config[0].Elements.Single(e => e.Label == "Answer").Value);
 
                 Assert.Equal("Review", rest.GetProjectStatusesByIdAsync(201, 302).Result.Name);
 

@@ -168,7 +168,7 @@ namespace GatherContentConnector.Web.Services.Model
         public static string FieldNameFromFieldLabel(this IEnumerable<ContentTypeField> collection, string label)
         {
             return collection.FirstOrDefault(fld => fld.FriendlyName == label)
-                .Identifier;
+                ?.Identifier;
         }
     }
 

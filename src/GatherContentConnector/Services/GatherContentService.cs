@@ -197,6 +197,7 @@ namespace GatherContentConnector.Web.Services
                 throw new InvalidOperationException("Another import is already running.");
             }
 
+            ImportStatusManager.BeginImport();
             var importId = Guid.NewGuid();
             ImportStatusManager.CurrentAction = "Prepairing to import";
             Task.Run(() =>
@@ -205,8 +206,6 @@ namespace GatherContentConnector.Web.Services
                 {                
                     SystemManager.RunWithElevatedPrivilege(d =>
                     {
-                        ImportStatusManager.BeginImport();
-
                         var config = Config.Get<GatherContentConfig>();
                         REST client = new REST(config.GatherContentUser, config.GatherContentApiKey, CurrentUserId.ToString());
 
@@ -240,7 +239,7 @@ namespace GatherContentConnector.Web.Services
                             catch (Exception e)
                             {
                                 Log.Write(e);
-                                if (importerCurrent != null)
+                                if (importerCurrent?.CurrentImportLog != null)
                                 {
                                     importerCurrent.CurrentImportLog.HasError = true;
                                     importerCurrent.CurrentImportLog.ErrorMessage = $"{e.Message}";
@@ -248,7 +247,7 @@ namespace GatherContentConnector.Web.Services
                             }
                             finally
                             {
-                                if (importerCurrent != null)
+                                if (importerCurrent?.CurrentImportLog != null)
                                 {
                                     if (importerCurrent.PreviousImportLog != null)
                                     {

@@ -119,7 +119,7 @@ namespace GatherContentConnector.Impl
 
                         var mediaItem = new ContentTypeField()
                         {
-                            Category = metaField.MetaAttributes.Any((MetaFieldAttribute a) => a.Name == "IsBuiltIn" && a.Value.ToLower() == "true") ? string.Empty : "Custom fields",
+                            Category = metaField.MetaAttributes.Any((MetaFieldAttribute a) => a.Name == "IsBuiltIn" && a.Value.ToLower() == "true") ? string.Empty : "Custom Fields",
                             Index = int.MaxValue,
                             ClrType = taxonomy.GetType().FullName,
                             FriendlyName = !string.IsNullOrWhiteSpace(metaField.Title) ? metaField.Title : metaField.FieldName,
@@ -672,7 +672,7 @@ namespace GatherContentConnector.Impl
 
         public static bool ValidateFileExtension(string[] allowedFileExtensions, string fileExtension, Type mediaItemType)
         {
-            return allowedFileExtensions.Contains(fileExtension) || mediaItemType == typeof(Document);
+            return allowedFileExtensions.Contains(fileExtension, StringComparer.OrdinalIgnoreCase) || mediaItemType == typeof(Document);
         }
 
         public static MediaContent PublishMediaItem(MediaContent mediaItem, LibrariesManager libraryManager, string mediaProvider, bool isExistingMediaItem)

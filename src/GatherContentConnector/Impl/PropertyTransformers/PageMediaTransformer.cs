@@ -79,13 +79,13 @@ namespace GatherContentConnector.Impl.PropertyTransformers
             {
                 var firstFile = this.GCFieldFiles.First();
                 int lastIndexOfDot = firstFile.Filename.LastIndexOf('.');
-                string extension = firstFile.Filename.Substring(lastIndexOfDot);
+                string extension = lastIndexOfDot < 0 ? string.Empty : firstFile.Filename.Substring(lastIndexOfDot);
 
-                if (this.ImageDefaultAllowedFileExtensions.Contains(extension))
+                if (this.ImageDefaultAllowedFileExtensions.Contains(extension, StringComparer.OrdinalIgnoreCase))
                 {
                     this.MediaItemType = typeof(Image);
                 }
-                else if (this.VideoDefaultAllowedFileExtensions.Contains(extension))
+                else if (this.VideoDefaultAllowedFileExtensions.Contains(extension, StringComparer.OrdinalIgnoreCase))
                 {
                     this.MediaItemType = typeof(Video);
                 }

@@ -27,7 +27,8 @@ namespace GatherContentConnector.Configuration
         /// </exception>
         public static void SaveGatherContentMapping(GatherContentSaveMappingsMessage message)
         {
-            var config = Config.Get<GatherContentConfig>();
+            var manager = ConfigManager.GetManager();
+            var config = manager.GetSection<GatherContentConfig>();
 
             //Check if the mapping name is already used for another mapping.
             if (message.IsNewMapping)
@@ -74,7 +75,7 @@ namespace GatherContentConnector.Configuration
 
             FillStatusesForMapping(message, parentMapping);
 
-            ConfigManager.GetManager().SaveSection(config);
+            manager.SaveSection(config);
         }
 
         /// <summary>
@@ -121,10 +122,11 @@ namespace GatherContentConnector.Configuration
 
         public static void DeleteMappingByKey(string key)
         {
-            var config = Config.Get<GatherContentConfig>();
+            var manager = ConfigManager.GetManager();
+            var config = manager.GetSection<GatherContentConfig>();
             config.ContentMappings.Remove(key);
             // Save the configuration.
-            ConfigManager.GetManager().SaveSection(config);
+            manager.SaveSection(config);
         }
 
         private static void FillFieldsForMapping(GatherContentSaveMappingsMessage message, GatherContentMapping parentMapping)
