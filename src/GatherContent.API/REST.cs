@@ -86,8 +86,8 @@ namespace GatherContent.API
                 {
                     WebResponse response = ((WebException)ex).Response;
                     Byte[] bytes = null;
-                    Stream getSteamResponseBody = response.GetResponseStream();
-                    getSteamResponseBody.Read(bytes, 0, (int)getSteamResponseBody.Length);
+                    Stream responseStream = response.GetResponseStream();
+                    responseStream.Read(bytes, 0, (int)responseStream.Length);
                 }
 
                 throw;

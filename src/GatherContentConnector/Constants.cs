@@ -22,7 +22,7 @@ namespace GatherContentConnector
             public const string URL_NAME_FIELD = "PageNode.UrlName";
             public const string REDIRECT_URL_FIELD = "PageNode.RedirectUrl";
             public const string APPLICATION_NAME_FIELD = "PageNode.ApplicationName";
-            public const string ENABLE_DEFAULT_CANNONICAL_URL_FIELD = "PageNode.EnableDefaultCanonicalUrl";
+            public const string ENABLE_DEFAULT_CANONICAL_URL_FIELD = "PageNode.EnableDefaultCanonicalUrl";
         }
 
         /**
@@ -47,7 +47,7 @@ namespace GatherContentConnector
             public const string URL_NAME_FIELD = "Url";
             public const string REDIRECT_URL_FIELD = "Redirect Url";
             public const string APPLICATION_NAME_FIELD = "Application Name";
-            public const string ENABLE_DEFAULT_CANNONICAL_URL_FIELD = "Enable Default Canonical Url";
+            public const string ENABLE_DEFAULT_CANONICAL_URL_FIELD = "Enable Default Canonical Url";
 
             #endregion
         }

@@ -632,9 +632,9 @@ namespace GatherContentConnector
                                     cfg,
                                     importerMapping.FieldInformation);
 
-            moduleHelper.EnsurePropertyMapping(Constants.PageFieldIdentifiers.ENABLE_DEFAULT_CANNONICAL_URL_FIELD,
+            moduleHelper.EnsurePropertyMapping(Constants.PageFieldIdentifiers.ENABLE_DEFAULT_CANONICAL_URL_FIELD,
                                     Constants.PageFieldCategories.PAGE_NODE_CATEGORY,                       //the category in which this property is to appear
-                                    Constants.PageFieldFriendlyNames.ENABLE_DEFAULT_CANNONICAL_URL_FIELD,                 //the friendly name to display in the property grid
+                                    Constants.PageFieldFriendlyNames.ENABLE_DEFAULT_CANONICAL_URL_FIELD,                 //the friendly name to display in the property grid
                                     4,                                                                      //order in which to display
                                     false,                                                                  //hidden? - if false everything will show up as text, we need to be more descriptive
                                     cfg,

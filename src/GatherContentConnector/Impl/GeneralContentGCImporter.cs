@@ -524,10 +524,10 @@ namespace GatherContentConnector.Impl
         /// <param name="value"></param>
         protected virtual void AddOrUpdateRelatedMedia(ContentTypeField sfFieldTypeInfo, object[] value)
         {
-            var gatherContenFieldName = this.Mapping.Mappings.Values.FirstOrDefault(v => v.SitefinityFieldName == sfFieldTypeInfo.Identifier).GatherContentFieldId;
+            var gatherContentFieldId = this.Mapping.Mappings.Values.FirstOrDefault(v => v.SitefinityFieldName == sfFieldTypeInfo.Identifier).GatherContentFieldId;
 
-            this.DeleteExistingRelations(sfFieldTypeInfo, gatherContenFieldName, sfFieldTypeInfo.Identifier);
-            this.CreateRelations(value, sfFieldTypeInfo, gatherContenFieldName, sfFieldTypeInfo.Identifier);
+            this.DeleteExistingRelations(sfFieldTypeInfo, gatherContentFieldId, sfFieldTypeInfo.Identifier);
+            this.CreateRelations(value, sfFieldTypeInfo, gatherContentFieldId, sfFieldTypeInfo.Identifier);
         }
 
         /// <summary>
@@ -592,16 +592,16 @@ namespace GatherContentConnector.Impl
         /// </summary>
         /// <param name="fieldTypeName">The type name of the ContentTypeField <see cref="ContentTypeField.SitefinityType"/></param>
         /// <param name="clrType">The CLR type name of the ContentTypeField <see cref="ContentTypeField.ClrType"/></param>
-        /// <param name="explicitTtransformerType">An explicet IGCPropertyTransformer type name that should be used for resolving instead of the one found in a lookup with the <param ref="clrType">The CLT type of the Sitefinity field</param> </param>
+        /// <param name="explicitTransformerType">An explicet IGCPropertyTransformer type name that should be used for resolving instead of the one found in a lookup with the <param ref="clrType">The CLT type of the Sitefinity field</param> </param>
         /// <returns></returns>
-        public virtual IGCPropertyTransformer CreateTransformerForType(string fieldTypeName, string clrType, string explicitTtransformerType = null)
+        public virtual IGCPropertyTransformer CreateTransformerForType(string fieldTypeName, string clrType, string explicitTransformerType = null)
         {
             string transType = null;
 
             // If specific transformer type name is defined explicetly this will be used instead of the one in standard configuration.
-            if (explicitTtransformerType != null)
+            if (explicitTransformerType != null)
             {
-                transType = explicitTtransformerType;
+                transType = explicitTransformerType;
             }
             else
             {

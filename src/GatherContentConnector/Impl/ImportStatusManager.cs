@@ -6,7 +6,7 @@ namespace GatherContentConnector.Impl
     {
         public static string CurrentAction { get; set; }
         public static bool IsImportInProgress { get; set; }
-        public static string ImpportName { get; set; }
+        public static string ImportName { get; set; }
         public static bool Success { get; set; }
 
         /// <summary>
@@ -15,7 +15,7 @@ namespace GatherContentConnector.Impl
         public static void BeginImport()
         {
             IsImportInProgress = true;
-            ImpportName = string.Format("Import {0}", DateTime.Now);
+            ImportName = string.Format("Import {0}", DateTime.Now);
             Success = true;
         }
 
@@ -25,7 +25,7 @@ namespace GatherContentConnector.Impl
         public static void EndImport()
         {
             IsImportInProgress = false;
-            ImpportName = string.Empty;
+            ImportName = string.Empty;
             CurrentAction = string.Empty;
         }
     }

@@ -88,14 +88,14 @@ namespace GatherContentConnector.Impl
                 return property.PropertyType.FullName;
             }
 
-            var sfPropertyType = GetAttributeFromProperty<UserFriendlyDataTypeAttribute>(property);
+            var friendlyDataTypeAttribute = GetAttributeFromProperty<UserFriendlyDataTypeAttribute>(property);
 
-            if (sfPropertyType == null)
+            if (friendlyDataTypeAttribute == null)
             {
                 return property.PropertyType.FullName;
             }
 
-            return sfPropertyType.DataType.ToString();
+            return friendlyDataTypeAttribute.DataType.ToString();
         }
 
         public static T GetAttributeFromProperty<T>(PropertyInfo property) where T : Attribute
@@ -117,7 +117,7 @@ namespace GatherContentConnector.Impl
                     {
                         ITaxonomy taxonomy = TaxonomyManager.GetManager().GetTaxonomy(metaField.TaxonomyId);
 
-                        var mediaItem = new ContentTypeField()
+                        var field = new ContentTypeField()
                         {
                             Category = metaField.MetaAttributes.Any((MetaFieldAttribute a) => a.Name == "IsBuiltIn" && a.Value.ToLower() == "true") ? string.Empty : "Custom Fields",
                             Index = int.MaxValue,
@@ -128,14 +128,14 @@ namespace GatherContentConnector.Impl
                             Identifier = metaField.FieldName,
                         };
 
-                        metaFields.Add(mediaItem);
+                        metaFields.Add(field);
 
                     }
 
                     // Custom Fields
                     else if (metaField.MetaAttributes.Any((MetaFieldAttribute a) => a.Name == "UserFriendlyDataType"))
                     {
-                        var mediaItem = new ContentTypeField()
+                        var field = new ContentTypeField()
                         {
                             Category = metaField.MetaAttributes.Any((MetaFieldAttribute a) => a.Name == "IsBuiltIn" && a.Value.ToLower() == "true") ? string.Empty : "Custom Fields",
                             Index = int.MaxValue,
@@ -150,12 +150,12 @@ namespace GatherContentConnector.Impl
                         // Related Media --> set File types
                         if (metaField.MetaAttributes.Any((MetaFieldAttribute a) => a.Name == "UserFriendlyDataType" && a.Value == "RelatedMedia"))
                         {
-                            mediaItem.ClrType = metaField.MetaAttributes.Where((MetaFieldAttribute a) => a.Name == "RelatedType").FirstOrDefault().Value;
-                            mediaItem.FileExtensions = GetRelatedMediaAllowedExensions(metaField.MetaAttributes.Where((MetaFieldAttribute a) => a.Name == "RelatedType").FirstOrDefault().Value);
-                            mediaItem.Provider = metaField.MetaAttributes.Where((MetaFieldAttribute a) => a.Name == "RelatedProviders").FirstOrDefault().Value;
+                            field.ClrType = metaField.MetaAttributes.Where((MetaFieldAttribute a) => a.Name == "RelatedType").FirstOrDefault().Value;
+                            field.FileExtensions = GetRelatedMediaAllowedExtensions(metaField.MetaAttributes.Where((MetaFieldAttribute a) => a.Name == "RelatedType").FirstOrDefault().Value);
+                            field.Provider = metaField.MetaAttributes.Where((MetaFieldAttribute a) => a.Name == "RelatedProviders").FirstOrDefault().Value;
                         }
 
-                        metaFields.Add(mediaItem);
+                        metaFields.Add(field);
                     }
                 });
             }
@@ -163,7 +163,7 @@ namespace GatherContentConnector.Impl
             return metaFields;
         }
 
-        public static string[] GetRelatedMediaAllowedExensions(string type)
+        public static string[] GetRelatedMediaAllowedExtensions(string type)
         {
             var librariesConfig = Config.Get<LibrariesConfig>();
 
@@ -234,18 +234,18 @@ namespace GatherContentConnector.Impl
             var doc = new XmlDocument();
             doc.LoadXml(choices);
 
-            var XMLChoices = new List<KeyValuePair<string, string>>();
+            var parsedChoices = new List<KeyValuePair<string, string>>();
             var nodes = doc.SelectNodes("/choices/choice");
 
             foreach (XmlElement node in nodes)
             {
-                XMLChoices.Add(new KeyValuePair<string, string>(
+                parsedChoices.Add(new KeyValuePair<string, string>(
                     node.Attributes["value"].Value,
                     node.Attributes["text"].Value
                     ));
             }
 
-            return XMLChoices;
+            return parsedChoices;
         }
 
         public static string CheckSourceProvider(string provider)
@@ -264,24 +264,24 @@ namespace GatherContentConnector.Impl
             return string.Empty;
         }
 
-        public static void LoadRootItemsGraph(GatherContentImportItemInfo[] gatherContentImportItemInfo, List<Item> GatherContentItems)
+        public static void LoadRootItemsGraph(GatherContentImportItemInfo[] gatherContentImportItemInfo, List<Item> gatherContentItems)
         {
             var itemInfos = gatherContentImportItemInfo.Where((GatherContentImportItemInfo itm) =>
             {
-                var gcItem = GatherContentItems.FirstOrDefault((Item gcCandidate) => gcCandidate.Id == itm.Id);
-                return !GatherContentItems.Any((Item gcParentItemCandidate) => gcParentItemCandidate.Id == gcItem.ParentId);
+                var gcItem = gatherContentItems.FirstOrDefault((Item gcCandidate) => gcCandidate.Id == itm.Id);
+                return !gatherContentItems.Any((Item gcParentItemCandidate) => gcParentItemCandidate.Id == gcItem.ParentId);
             });
             var i = 0;
             itemInfos.ToList().ForEach((GatherContentImportItemInfo itm) =>
             {
-                OrderItem(itm, gatherContentImportItemInfo.ToList(), GatherContentItems, i);
+                OrderItem(itm, gatherContentImportItemInfo.ToList(), gatherContentItems, i);
             });
         }
 
         public static IEnumerable<SiteDataSourceProxy> GetDataSourceProviders(string type)
         {
-            var requiredProvider = type.Split(new[] {'_'}, StringSplitOptions.RemoveEmptyEntries).First();
-            var manager = ManagerBase.GetMappedManager(requiredProvider);
+            var typeName = type.Split(new[] {'_'}, StringSplitOptions.RemoveEmptyEntries).First();
+            var manager = ManagerBase.GetMappedManager(typeName);
 
             if (SystemManager.CurrentContext.IsMultisiteMode)
             {
@@ -300,12 +300,12 @@ namespace GatherContentConnector.Impl
 
                 var siteDataSourceLinks = multisiteManager.GetSiteDataSourceLinks().Where(link => link.SiteId == SystemManager.CurrentContext.CurrentSite.Id).ToList()
                     .Where(link => providerIds.Contains(link.DataSourceName));
-                var proivderBases = manager.Providers;
+                var providers = manager.Providers;
 
                 return siteDataSourceLinks.Select((SiteDataSourceLink link) => new SiteDataSourceProxy()
                 {
                     Name = link.ProviderName,
-                    Title = proivderBases.FirstOrDefault((DataProviderBase siteLinkInfo) => siteLinkInfo.Name == link.ProviderName) != null ? proivderBases.FirstOrDefault((DataProviderBase siteLinkInfo) => siteLinkInfo.Name == link.ProviderName).Title : string.Empty,
+                    Title = providers.FirstOrDefault((DataProviderBase provider) => provider.Name == link.ProviderName) != null ? providers.FirstOrDefault((DataProviderBase provider) => provider.Name == link.ProviderName).Title : string.Empty,
                     IsDefault = link.IsDefault,
 
                 });
@@ -320,16 +320,16 @@ namespace GatherContentConnector.Impl
             });
         }
 
-        public static ContentTypeProxy LoadSitefinityType(GatherContentMapping value, GatherContentConfig config, string sitefinitySiteId)
+        public static ContentTypeProxy LoadSitefinityType(GatherContentMapping mapping, GatherContentConfig config, string sitefinitySiteId)
         {
             using (SiteRegion.FromSiteId(Guid.Parse(sitefinitySiteId), SiteContextResolutionTypes.All))
             {
-                var retVal = ContentTypeManager.GetContentTypes().FirstOrDefault((ContentTypeProxy t) => t.FullTypeName == value.SitefinityType);
+                var retVal = ContentTypeManager.GetContentTypes().FirstOrDefault((ContentTypeProxy t) => t.FullTypeName == mapping.SitefinityType);
 
-                retVal.AdditionalInformation = value.AdditionalImporterInfo;
+                retVal.AdditionalInformation = mapping.AdditionalImporterInfo;
                 retVal.Fields.ForEach((ContentTypeField f) =>
                 {
-                    var mappingElement = value.Mappings.Values.FirstOrDefault((GatherContentMappingElement fieldMapping) => fieldMapping.SitefinityFieldName == f.Identifier);
+                    var mappingElement = mapping.Mappings.Values.FirstOrDefault((GatherContentMappingElement fieldMapping) => fieldMapping.SitefinityFieldName == f.Identifier);
                     if (mappingElement != null)
                     {
                         f.GCFields = mappingElement.GatherContentFieldId.Split(new[] {','}, StringSplitOptions.RemoveEmptyEntries);
@@ -456,13 +456,13 @@ namespace GatherContentConnector.Impl
             return providers.Any() ? providers.FirstOrDefault().Title : "N/A";
         }
 
-        private static void OrderItem(GatherContentImportItemInfo item, List<GatherContentImportItemInfo> allItems, List<Item> GatherContentItems, int i)
+        private static void OrderItem(GatherContentImportItemInfo item, List<GatherContentImportItemInfo> allItems, List<Item> gatherContentItems, int i)
         {
             item.ImportOrder = ++i;
-            var itemChildren = GatherContentItems.Where((Item childCandidate) => childCandidate.ParentId == item.Id).ToList();
+            var itemChildren = gatherContentItems.Where((Item childCandidate) => childCandidate.ParentId == item.Id).ToList();
             itemChildren.ForEach((Item child) =>
             {
-                OrderItem(allItems.FirstOrDefault((GatherContentImportItemInfo childImportInfo) => childImportInfo.Id == child.Id), allItems, GatherContentItems, i);
+                OrderItem(allItems.FirstOrDefault((GatherContentImportItemInfo childImportInfo) => childImportInfo.Id == child.Id), allItems, gatherContentItems, i);
             });
 
         }
@@ -575,9 +575,7 @@ namespace GatherContentConnector.Impl
         internal static CollectionResponse<MappingProxy> LazyGetMappingMessages(Guid sitefinitySiteId, int templateId)
         {
             var config = Config.Get<GatherContentConfig>();
-            var mappings = new List<MappingProxy>();
-
-            mappings = config.ContentMappings.Values.Where(mapping => mapping.TemplateId == templateId.ToString() && mapping.SitefinitySiteId == sitefinitySiteId.ToString()).Select((GatherContentMapping value) => new MappingProxy()
+            var mappings = config.ContentMappings.Values.Where(mapping => mapping.TemplateId == templateId.ToString() && mapping.SitefinitySiteId == sitefinitySiteId.ToString()).Select((GatherContentMapping value) => new MappingProxy()
             {
                 Name = value.Name,
                 Item = new MappingProxy()
@@ -609,9 +607,8 @@ namespace GatherContentConnector.Impl
             }).ToList();
 
             // Filter existing import logs by the existing mappings. Filter by GC item id. Sort by date modified descending.
-            var filteredImportLogs = new List<ImportLog>();
-            filteredImportLogs = importLogs
-                .Where(log => log.GatherContentId == item.Id && existingMappings.Any(mapp => mapp.Id == log.MappingId))
+            var filteredImportLogs = importLogs
+                .Where(log => log.GatherContentId == item.Id && existingMappings.Any(mapping => mapping.Id == log.MappingId))
                 .OrderByDescending(log => log.LastModified)
                 .ToList();
 
@@ -623,9 +620,9 @@ namespace GatherContentConnector.Impl
                 filteredImportLogs.ForEach(logItem =>
                 {
 
-                    if (resultCollection.All(logit => logit.Id != logItem.MappingId))
+                    if (resultCollection.All(result => result.Id != logItem.MappingId))
                     {
-                        var sfProvider = existingMappings.Where(mapp => mapp.Id == logItem.MappingId).First().SitefinityProvider;
+                        var sfProvider = existingMappings.Where(mapping => mapping.Id == logItem.MappingId).First().SitefinityProvider;
 
                         if (SfItemExist(logItem.SitefinityId, logItem.SitefinityType, sfProvider))
                         {

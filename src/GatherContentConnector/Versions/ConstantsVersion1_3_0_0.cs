@@ -15,7 +15,7 @@ namespace GatherContentConnector.Versions
             public const string URL_NAME_FIELD = "PageNode.UrlName";
             public const string REDIRECT_URL_FIELD = "PageNode.RedirectUrl";
             public const string APPLICATION_NAME_FIELD = "PageNode.ApplicationName";
-            public const string ENABLE_DEFAULT_CANNONICAL_URL_FIELD = "PageNode.EnableDefaultCanonicalUrl";
+            public const string ENABLE_DEFAULT_CANONICAL_URL_FIELD = "PageNode.EnableDefaultCanonicalUrl";
         }
 
         public class PageFieldFriendlyNames
@@ -29,7 +29,7 @@ namespace GatherContentConnector.Versions
             public const string URL_NAME_FIELD = "Url";
             public const string REDIRECT_URL_FIELD = "Redirect Url";
             public const string APPLICATION_NAME_FIELD = "Application Name";
-            public const string ENABLE_DEFAULT_CANNONICAL_URL_FIELD = "Enable Default Canonical Url";
+            public const string ENABLE_DEFAULT_CANONICAL_URL_FIELD = "Enable Default Canonical Url";
         }
 
         public class PageFieldAdditionalInfoMessages

@@ -484,7 +484,7 @@ namespace GatherContentConnector.Web.Services
         {
             return new StatusResponse
             {
-                ImportName = ImportStatusManager.ImpportName,
+                ImportName = ImportStatusManager.ImportName,
                 IsImportInProgress = ImportStatusManager.IsImportInProgress,
                 Message = ImportStatusManager.CurrentAction,
                 Success = ImportStatusManager.Success

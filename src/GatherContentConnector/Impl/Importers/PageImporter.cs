@@ -138,7 +138,7 @@ namespace GatherContentConnector.Impl.Importers
 
                     if (this.PageData == null && !IsRedirectPage)
                     {
-                        this.PageData = this.CreatePagedata(this.PageNode);
+                        this.PageData = this.CreatePageData(this.PageNode);
                         this.IsCreatedNewItem = true;
                     }
 
@@ -846,7 +846,7 @@ namespace GatherContentConnector.Impl.Importers
             node.LastModified = DateTime.UtcNow;
         }
 
-        private PageData CreatePagedata(PageNode node)
+        private PageData CreatePageData(PageNode node)
         {
             var page = pageManager.CreatePageData();
             page.Culture = Thread.CurrentThread.CurrentCulture.Name;
