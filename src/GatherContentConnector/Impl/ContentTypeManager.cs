@@ -60,10 +60,10 @@ namespace GatherContentConnector.Impl
                         else
                         {
                             // Type is statically registered.
-                            var module = mngr.GetType().GetProperty("ModuleName");
-                            if (module != null)
+                            var moduleNameProperty = mngr.GetType().GetProperty("ModuleName");
+                            if (moduleNameProperty != null)
                             {
-                                moduleName = module.GetValue(mngr, null) as string;
+                                moduleName = moduleNameProperty.GetValue(mngr, null) as string;
                             }
                         }
 

@@ -125,9 +125,9 @@ namespace GatherContentConnector.Impl
             {
                 PrepareItemForImport(gatherContentItem, gatherContentItems, mapping, typeInfo);
 
-                var imported = EventHubManager.RaiseItemImportingEvent(this);
+                var importingArgs = EventHubManager.RaiseItemImportingEvent(this);
 
-                if (imported.Cancel == false)
+                if (importingArgs.Cancel == false)
                 {
                     ImportItem();
 
@@ -153,8 +153,8 @@ namespace GatherContentConnector.Impl
                         Type existingType = this.SitefinityItem.GetType();
                         if (this.Manager.GetItemOrDefault(existingType, this.SitefinityItem.Id) != null)
                         {
-                            var masterLang = Thread.CurrentThread.CurrentCulture;
-                            this.Manager.DeleteItem(this.SitefinityItem, masterLang);
+                            var currentCulture = Thread.CurrentThread.CurrentCulture;
+                            this.Manager.DeleteItem(this.SitefinityItem, currentCulture);
                             this.Manager.SaveChanges();
                         }
                     }
@@ -304,9 +304,9 @@ namespace GatherContentConnector.Impl
 
                 object[] convertedValue = null;
 
-                var propertyImported = EventHubManager.RaisePropertyResolvingEvent(this, transformer, sfFieldTypeInfo.Identifier);
+                var resolvingArgs = EventHubManager.RaisePropertyResolvingEvent(this, transformer, sfFieldTypeInfo.Identifier);
 
-                if (propertyImported.Cancel == false)
+                if (resolvingArgs.Cancel == false)
                 {
 
                     try
@@ -380,7 +380,7 @@ namespace GatherContentConnector.Impl
             // Transfer milti-choice.
             else if (sfFieldTypeInfo.ClrType == typeof(string[]).FullName)
             {
-                sitefinityDynamicItem.SetValue(sitefinityFieldName, value.Select(v => (v).ToString()).ToArray());
+                sitefinityDynamicItem.SetValue(sitefinityFieldName, value.Select(v => v.ToString()).ToArray());
             }
         }
 
@@ -616,8 +616,7 @@ namespace GatherContentConnector.Impl
             if (transType != null)
             {
                 Type fieldTransformerType = TypeResolutionService.ResolveType(transType);
-                var fieldTransformer = (IGCPropertyTransformer)Activator.CreateInstance(fieldTransformerType);
-                return fieldTransformer;
+                return (IGCPropertyTransformer)Activator.CreateInstance(fieldTransformerType);
             }
 
             return null;

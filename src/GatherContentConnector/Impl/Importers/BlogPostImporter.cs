@@ -90,8 +90,7 @@ namespace GatherContentConnector.Impl.Importers
                     }
                 });
 
-            var sortedFields = fieldsToReturn.OrderBy(r => r.Index).ThenBy(r => r.FriendlyName).ToList();
-            return sortedFields;
+            return fieldsToReturn.OrderBy(r => r.Index).ThenBy(r => r.FriendlyName).ToList();
         }
 
         /// <summary>
@@ -114,12 +113,12 @@ namespace GatherContentConnector.Impl.Importers
         {
             try
             {
-                var folderId = new Guid(this.Mapping.ParentId);
-                if (folderId == Guid.Empty)
+                var blogId = new Guid(this.Mapping.ParentId);
+                if (blogId == Guid.Empty)
                 {
                     throw new ArgumentException("You should have at least one created blog then select it in the mapping.");
                 }
-                var blog = (this.Manager as BlogsManager).GetBlog(folderId);
+                var blog = (this.Manager as BlogsManager).GetBlog(blogId);
                 (this.SitefinityItem as BlogPost).Parent = blog;
             }
             catch (Exception ex)

@@ -22,10 +22,10 @@ namespace GatherContentConnector.Impl.Importers
         /// <param name="items">Items to add to dictionary</param>
         public static void ResolveFeatherLayouts(dynamic gridControl, Dictionary<string, string> items)
         {
-            var itemsData = gridControl.Placeholders;
-            foreach (var item in itemsData)
+            var placeholders = gridControl.Placeholders;
+            foreach (var item in placeholders)
             {
-                items.Add(item.ID, ((HtmlGenericControl)item).Attributes["data-placeholder-label"]);
+                items.Add(item.ID, ((HtmlGenericControl)item).Attributes[Constants.LayoutLabelHtmlAttributeName]);
             }
         }
 
@@ -41,10 +41,9 @@ namespace GatherContentConnector.Impl.Importers
                                                             Telerik.Sitefinity.Modules.Pages.PageManager pageManager)
         {
             var proxy = new MvcControllerProxy();
-            proxy.ControllerName = "Telerik.Sitefinity.Frontend.ContentBlock.Mvc.Controllers.ContentBlockController";
+            proxy.ControllerName = PageImporter.FEATHER_CONTENT_BLOCK_TYPE_NAME;
             proxy.Settings = new ControllerSettings(InstantiateFeatherContentBlock(value.ToString()));
-            controlToAdd = pageManager.CreateControl<PageDraftControl>(proxy, placeholder, false);
-            return controlToAdd;
+            return pageManager.CreateControl<PageDraftControl>(proxy, placeholder, false);
         }
 
         /// <summary>
@@ -56,10 +55,10 @@ namespace GatherContentConnector.Impl.Importers
         {
             var controller = Activator.CreateInstance(
                                     AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(
-                                    (Assembly assembly) => assembly.GetName().Name == "Telerik.Sitefinity.Frontend.ContentBlock").GetType(
-                                    "Telerik.Sitefinity.Frontend.ContentBlock.Mvc.Controllers.ContentBlockController"));
+                                    (Assembly assembly) => assembly.GetName().Name == PageImporter.FEATHER_CONTENT_BLOCK_ASSEMBLY_NAME).GetType(
+                                    PageImporter.FEATHER_CONTENT_BLOCK_TYPE_NAME));
             controller.GetType().GetProperties().FirstOrDefault(
-                (PropertyInfo prop) => prop.Name == "Content")
+                (PropertyInfo prop) => prop.Name == PageImporter.FEATHER_CONTENT_BLOCK_HTML_PROPERTY_NAME)
                         .SetValue(controller, html);
             return (Controller)controller;
         }

@@ -56,7 +56,7 @@ namespace GatherContentConnector.Impl.Importers
             {
                 if (Utilities.ShouldHideProperty(property.Name, this.GetType()))
                     return;
-                var setting = Utilities.PropertyFriendlyNameOrDefault(property, this.GetType());
+                var friendlyName = Utilities.PropertyFriendlyNameOrDefault(property, this.GetType());
 
                 var index = Utilities.PropertyOrdinalOrDefault(property, this.GetType());
 
@@ -65,7 +65,7 @@ namespace GatherContentConnector.Impl.Importers
                     new ContentTypeField
                     {
                         ClrType = Utilities.GetPropertyType(property),
-                        FriendlyName = setting,
+                        FriendlyName = friendlyName,
                         SitefinityType = Utilities.GetFriendlyType(property),
                         Category = Utilities.PropertyCategoryOrDefault(property, this.GetType()),
                         Index = index,

@@ -148,7 +148,7 @@ namespace GatherContentConnector.Impl.Importers
                         page = this.PageManager.EditPage(this.PageData.Id);
 
                         var mapInfo = JsonObject.Parse(this.Mapping.AdditionalImporterInfo);
-                        page.TemplateId = Guid.Parse(mapInfo["TemplateId"]);
+                        page.TemplateId = Guid.Parse(mapInfo[Constants.AdditionalInfoTemplateIdParameterName]);
                     }
 
                     this.ApplyContent(page);
@@ -217,8 +217,8 @@ namespace GatherContentConnector.Impl.Importers
             this.GatherContentItems = gatherContentItems;
             this.Mapping = mapping;
 
-            var existingRelationItemId = this.LogManager.FindByTypeAndId(mapping.SitefinityType, gatherContentItem.Id);
-            this.ExistingItemId = existingRelationItemId != null ? existingRelationItemId.SitefinityId : Guid.Empty;
+            var existingLog = this.LogManager.FindByTypeAndId(mapping.SitefinityType, gatherContentItem.Id);
+            this.ExistingItemId = existingLog != null ? existingLog.SitefinityId : Guid.Empty;
 
             if (this.ExistingItemId != Guid.Empty)
             {
@@ -246,14 +246,14 @@ namespace GatherContentConnector.Impl.Importers
                     }
                     else if (!string.IsNullOrWhiteSpace(mapping.ParentId) && Guid.Parse(mapping.ParentId) != Guid.Empty && this.PageNode.ParentId != Guid.Parse(mapping.ParentId))
                     {
-                        var page = this.PageManager.GetPageNode(Guid.Parse(mapping.ParentId));
-                        if (page != null)
+                        var parentPage = this.PageManager.GetPageNode(Guid.Parse(mapping.ParentId));
+                        if (parentPage != null)
                         {
-                            if(page.Id == this.PageNode.Id)
+                            if(parentPage.Id == this.PageNode.Id)
                             {
                                 throw new ArgumentException("PageId and PageParentId cannot be equeal!");
                             }
-                            this.PageManager.ChangeParent(this.PageNode, page);
+                            this.PageManager.ChangeParent(this.PageNode, parentPage);
                             this.PageManager.SaveChanges();
                         }
                     }
@@ -330,18 +330,16 @@ namespace GatherContentConnector.Impl.Importers
         {
             var mappingFieldName = SplitMappingFieldName(sfFieldTypeInfo.Identifier)[1];
             // Sets the correct field identifier
-            var workingVersionTypeInfo = sfFieldTypeInfo;
-            workingVersionTypeInfo.Identifier = mappingFieldName;
-            base.SetClassificationProperty(gatherContentFieldId, workingVersionTypeInfo, value);
+            sfFieldTypeInfo.Identifier = mappingFieldName;
+            base.SetClassificationProperty(gatherContentFieldId, sfFieldTypeInfo, value);
         }
 
         protected override void SetChoiceField(IDynamicFieldsContainer sitefinityDynamicItem, string sitefinityFieldName, ContentTypeField sfFieldTypeInfo, object[] value)
         {
             var mappingFieldName = SplitMappingFieldName(sfFieldTypeInfo.Identifier)[1];
             // Sets the correct field identifier
-            var workingVersionTypeInfo = sfFieldTypeInfo;
-            workingVersionTypeInfo.Identifier = mappingFieldName;
-            base.SetChoiceField(sitefinityDynamicItem, sitefinityFieldName, workingVersionTypeInfo, value);
+            sfFieldTypeInfo.Identifier = mappingFieldName;
+            base.SetChoiceField(sitefinityDynamicItem, sitefinityFieldName, sfFieldTypeInfo, value);
         }
 
         protected void SetPageTextProperty(IDynamicFieldsContainer sitefinityDynamicItem, string sitefinityFieldName, ContentTypeField sfFieldTypeInfo, object[] value)
@@ -416,7 +414,7 @@ namespace GatherContentConnector.Impl.Importers
                 }
                 else if (controlInstance.GetType() == typeof(LayoutControl))
                 {
-                    var regex = @"<div[^>].+?class=[""'](sf_colsOut).*?[""'].+?(data-placeholder-label=""(?<label>.+?)"")*";
+                    var regex = Constants.LayoutPlaceholderLabelPattern;
 
                     MatchCollection matches = Regex.Matches(item.Properties.Where(pro => pro.Name.Equals("Layout")).First().Value, regex, RegexOptions.Compiled | RegexOptions.IgnoreCase);
                     if (matches.Count > 0)
@@ -574,7 +572,7 @@ namespace GatherContentConnector.Impl.Importers
             // the values returned from the PageMediaTransformer are turned into an html string.
             if (typeof(PageMediaTransformer) == transformer.GetType())
             {
-                var html = CreateRelatedMediaHtmlString(value, sfFieldTypeInfo).ToString();
+                var html = CreateRelatedMediaHtmlString(value, sfFieldTypeInfo);
                 value = new object[] { html };
             }
 
@@ -647,8 +645,7 @@ namespace GatherContentConnector.Impl.Importers
             }
             else
             {
-                var gcValue = value.FirstOrDefault();
-                node.SetValue(fieldName, gcValue);
+                node.SetValue(fieldName, value.FirstOrDefault());
             }
         }
 
@@ -741,8 +738,6 @@ namespace GatherContentConnector.Impl.Importers
             }
 
             // we need to create a tag for each related media
-            var libManager = LibrariesManager.GetManager();
-            
             value.Where(val => val != null).ToList().ForEach(val =>
             {
                 var mcId = ((IDataItem)((KeyValuePair<File, object>)val).Value).Id;
@@ -801,29 +796,29 @@ namespace GatherContentConnector.Impl.Importers
             return string.Format(DOCUMENT_HTML_TAG_STRING, mediaItem.MediaUrl, title);
         }
 
-        private PageNode CreatePageNode(Item GCItem, Guid parentNodeId, Telerik.Sitefinity.Pages.Model.NodeType nodeType, PageNode node = null)
+        private PageNode CreatePageNode(Item gcItem, Guid parentNodeId, Telerik.Sitefinity.Pages.Model.NodeType nodeType, PageNode node = null)
         {
             
-            var masterPageParentNodeId = SiteInitializer.CurrentFrontendRootNodeId;
+            var parentPageNodeId = SiteInitializer.CurrentFrontendRootNodeId;
             if (parentNodeId != Guid.Empty)
             {
-                masterPageParentNodeId = parentNodeId;
+                parentPageNodeId = parentNodeId;
             }
 
-            PageNode masterPageNode = null;
+            PageNode parentPageNode = null;
             if (IsHierarchicalImport && ParentImportLog != null)
             {
-                masterPageNode = this.PageManager.GetPageNode(ParentImportLog.SitefinityId);
+                parentPageNode = this.PageManager.GetPageNode(ParentImportLog.SitefinityId);
             }
             else
             {
-                masterPageNode = this.PageManager.GetPageNode(masterPageParentNodeId);
+                parentPageNode = this.PageManager.GetPageNode(parentPageNodeId);
             }
 
             var guid = Guid.NewGuid();
             if (node == null)
             {
-                node = this.PageManager.CreatePage(masterPageNode, guid, nodeType);
+                node = this.PageManager.CreatePage(parentPageNode, guid, nodeType);
                 this.CurrentImportLog.SitefinityId = node.Id;
 
                 this.LogManager.SaveChanges();
@@ -887,7 +882,7 @@ namespace GatherContentConnector.Impl.Importers
                 nextId = pageDraft.Controls.Count + 1;
             }
 
-            return string.Format("C" + nextId.ToString().PadLeft(3, '0'));
+            return "C" + nextId.ToString().PadLeft(3, '0');
         }
 
         private void GetAllTemplateControls(PageTemplate template, List<Telerik.Sitefinity.Pages.Model.TemplateControl> controls)

@@ -38,9 +38,9 @@ namespace GatherContentConnector.Impl.PropertyTransformers
 
                 if (decimal.TryParse(Utilities.StripHtmlFromString(numberValue), NumberStyles.Any, CultureInfo.InvariantCulture, out parsedValue))
                 {
-                    var decimalPlacesCount = parsedValue.ToString(CultureInfo.InvariantCulture).Split('.');
+                    var numberParts = parsedValue.ToString(CultureInfo.InvariantCulture).Split('.');
 
-                    if (decimalPlacesCount.Length > 1 && decimalPlacesCount[1].Length > sfPropertyTypeInfo.DecimalPlacesCount)
+                    if (numberParts.Length > 1 && numberParts[1].Length > sfPropertyTypeInfo.DecimalPlacesCount)
                     {
                         throw new ArgumentException(
                             string.Format("GC field '{0}' contains number with more decimal places than allowed in the '{1}' sitefinity field", gcFieldName, sfPropertyTypeInfo.FriendlyName));

@@ -100,12 +100,10 @@ namespace GatherContentConnector.Impl.PropertyTransformers
         {
             var librariesConfig = Config.Get<LibrariesConfig>();
 
-            string[] imageDefaultAllowedFileExtensions = librariesConfig.Images.AllowedExensionsSettings.Split(new char[2] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            string[] videoDefaultAllowedFileExtensions = librariesConfig.Videos.AllowedExensionsSettings.Split(new char[2] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            ImageDefaultAllowedFileExtensions = librariesConfig.Images.AllowedExensionsSettings.Split(new char[2] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            VideoDefaultAllowedFileExtensions = librariesConfig.Videos.AllowedExensionsSettings.Split(new char[2] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
             string filesDefaultAllowedFileExtensions = librariesConfig.Documents.AllowedExensionsSettings;
 
-            ImageDefaultAllowedFileExtensions = imageDefaultAllowedFileExtensions;
-            VideoDefaultAllowedFileExtensions = videoDefaultAllowedFileExtensions;
             if (!String.IsNullOrWhiteSpace(filesDefaultAllowedFileExtensions))
             {
                 FilesDefaultAllowedFileExtensions = filesDefaultAllowedFileExtensions.Split(new char[2] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);

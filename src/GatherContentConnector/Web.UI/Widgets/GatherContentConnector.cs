@@ -14,7 +14,7 @@ namespace GatherContentConnector.Web.UI.Widgets
         private bool validCredentials = false;
 
         private readonly string layoutTemplatePath =
-            String.Format("{0}GatherContentConnector.Web.UI.Widgets.GatherContentConnectorWidget.ascx", "~/GatherContent/");
+            String.Format("{0}GatherContentConnector.Web.UI.Widgets.GatherContentConnectorWidget.ascx", GatherContentModule.ModuleVirtualPath);
         private readonly string scriptPath = "GatherContentConnector.Web.UI.Scripts.gatherContentConnector.js";
         private readonly string importWidgetScriptPath = "GatherContentConnector.Web.UI.Scripts.Import.js";
         private readonly string mappingWidgetScriptPath = "GatherContentConnector.Web.UI.Scripts.Mappings.js";

@@ -7,7 +7,7 @@ namespace GatherContentConnector.Web.UI.Widgets
     public class Import : SimpleView
     {
         private readonly string layoutTemplatePath =
-           String.Format("{0}GatherContentConnector.Web.UI.Widgets.Import.ascx", "~/GatherContent/");
+           String.Format("{0}GatherContentConnector.Web.UI.Widgets.Import.ascx", GatherContentModule.ModuleVirtualPath);
 
         public override string LayoutTemplatePath
         {

@@ -7,7 +7,7 @@ namespace GatherContentConnector.Web.UI.Widgets
     public class ImportLogs : SimpleView
     {
         private readonly string layoutTemplatePath =
-           String.Format("{0}GatherContentConnector.Web.UI.Widgets.ImportLogs.ascx", "~/GatherContent/");
+           String.Format("{0}GatherContentConnector.Web.UI.Widgets.ImportLogs.ascx", GatherContentModule.ModuleVirtualPath);
 
         public override string LayoutTemplatePath
         {

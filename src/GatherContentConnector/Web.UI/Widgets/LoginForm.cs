@@ -8,7 +8,7 @@ namespace GatherContentConnector.Web.UI.Widgets
     public class LoginForm : SimpleView
     {
         private readonly string layoutTemplatePath =
-           String.Format("{0}GatherContentConnector.Web.UI.Widgets.LoginForm.ascx", "~/GatherContent/");
+           String.Format("{0}GatherContentConnector.Web.UI.Widgets.LoginForm.ascx", GatherContentModule.ModuleVirtualPath);
 
         public override string LayoutTemplatePath
         {

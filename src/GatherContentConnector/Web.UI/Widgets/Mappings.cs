@@ -10,7 +10,7 @@ namespace GatherContentConnector.Web.UI.Widgets
     public class Mappings : SimpleView
     {
         private readonly string layoutTemplatePath =
-           String.Format("{0}GatherContentConnector.Web.UI.Widgets.Mappings.ascx", "~/GatherContent/");
+           String.Format("{0}GatherContentConnector.Web.UI.Widgets.Mappings.ascx", GatherContentModule.ModuleVirtualPath);
 
         public override string LayoutTemplatePath
         {

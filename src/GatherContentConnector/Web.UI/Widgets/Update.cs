@@ -7,7 +7,7 @@ namespace GatherContentConnector.Web.UI.Widgets
     public class Update : SimpleView
     {
         private readonly string layoutTemplatePath =
-            String.Format("{0}GatherContentConnector.Web.UI.Widgets.Update.ascx", "~/GatherContent/");
+            String.Format("{0}GatherContentConnector.Web.UI.Widgets.Update.ascx", GatherContentModule.ModuleVirtualPath);
 
         public override string LayoutTemplatePath
         {
