@@ -76,11 +76,11 @@ namespace GatherContentConnector
             var config = Config.Get<SystemConfig>();
             var appModulesSection = config.ApplicationModules;
 
-            var modulesSettings = (from el in appModulesSection.Elements
+            var moduleSettings = (from el in appModulesSection.Elements
                                    where el.GetKey().Equals(GatherContentModule.ModuleName)
                                    select el).SingleOrDefault();
 
-            if (modulesSettings == null)
+            if (moduleSettings == null)
             {
                 var module = new AppModuleSettings(appModulesSection);
                 module.Name = ModuleName;

@@ -51,7 +51,7 @@ namespace GatherContentConnector.Configuration
                 SitefinityType = message.selectedSitefinityType.FullTypeName,
                 TemplateId = message.Template.Id.ToString(),
                 AdditionalImporterInfo = message.selectedSitefinityType.AdditionalInformation,
-                SitefinityProvider = message.SitefinityProvider == null ? null : message.SitefinityProvider,
+                SitefinityProvider = message.SitefinityProvider,
                 ParentId = message.ParentId.ToString(),
                 SitefinitySiteId = message.SitefinitySiteId,
                 Id = message.Id,
@@ -241,7 +241,7 @@ namespace GatherContentConnector.Configuration
                 mappingProxy.SitefinityProvider = value.SitefinityProvider;
                 mappingProxy.SitefinityProviderFriendlyName = Utilities.GetProviderFriendlyName(value.SitefinityType);
                 mappingProxy.Id = value.Id;
-                mappingProxy.TypeFriendlyName = Utilities.GetTypeFriendlyName(value.SitefinityType, value.SitefinitySiteId); ;
+                mappingProxy.TypeFriendlyName = Utilities.GetTypeFriendlyName(value.SitefinityType, value.SitefinitySiteId);
                 mappingProxy.LastModified = value.LastUpdated.ToSitefinityUITime().ToString("yyyy/MM/dd HH:mm");
                 mappingProxy.ProjectName = value.ProjectName;
                 mappingProxy.TemplateName = value.TemplateName;
