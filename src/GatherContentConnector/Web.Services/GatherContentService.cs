@@ -131,13 +131,13 @@ namespace GatherContentConnector.Web.Services
                 switch (sortField)
                 {
                     case "UpdatedAt":
-                        items = items.OrderBy(fld => DateTime.Parse(fld.UpdatedAt.Date)).ToList();
+                        items = items.OrderBy(itm => DateTime.Parse(itm.UpdatedAt.Date)).ToList();
                         break;
                     case "CreatedAt":
-                        items = items.OrderBy(fld => DateTime.Parse(fld.CreateAt.Date)).ToList();
+                        items = items.OrderBy(itm => DateTime.Parse(itm.CreateAt.Date)).ToList();
                         break;
                     case "Name":
-                        items = items.OrderBy(fld => fld.Name).ToList();
+                        items = items.OrderBy(itm => itm.Name).ToList();
                         break;
                     default:
                         break;
@@ -147,9 +147,8 @@ namespace GatherContentConnector.Web.Services
             }
             #endregion
             #region Refine Results
-            var results = items;
             var proxies = new List<ItemProxy>();
-            results.ToList().ForEach(item =>
+            items.ToList().ForEach(item =>
             {
                 CollectionResponse<MappingProxy> mappings;
                 if (!message.OnlyImportedItems)
@@ -324,14 +323,14 @@ namespace GatherContentConnector.Web.Services
             // Get all templates and project and account information for each of the gatherContent items that have been selectect for import.
             // this information is required for meta field table. 
             var accounts = Task.Run(() => client.GetAccountsAsync()).Result;
-            var distinctTemplates = gatherContentItems.Select(itm => itm.TemplateId).Distinct().ToList();
+            var templateIds = gatherContentItems.Select(itm => itm.TemplateId).Distinct().ToList();
             var templates = new List<Template>();
-            distinctTemplates.ForEach(tpl =>
+            templateIds.ForEach(templateId =>
             {
-                templates.Add(Task.Run(() => client.GetTemplateByIdAsync(tpl.Value)).Result);
+                templates.Add(Task.Run(() => client.GetTemplateByIdAsync(templateId.Value)).Result);
             });
 
-            templates.Where(t => distinctTemplates.Contains(t.Id)).ToList().ForEach(tpl =>
+            templates.Where(t => templateIds.Contains(t.Id)).ToList().ForEach(tpl =>
                 {
                     //fill in empty project and account;
                     tpl.Project = Task.Run(() => client.GetProjectByIdAsync(tpl.ProjectId)).Result;

@@ -60,7 +60,7 @@ namespace GatherContentConnector.Web.UI.Widgets
             // Language Selector
             var currentSite = Telerik.Sitefinity.Services.SystemManager.CurrentContext.CurrentSite;
 
-            LanguagesForThisSiteDropdown.DataSource = currentSite.PublicContentCultures.Select(ck => new CultureViewModel(ck));
+            LanguagesForThisSiteDropdown.DataSource = currentSite.PublicContentCultures.Select(culture => new CultureViewModel(culture));
             LanguagesForThisSiteDropdown.DataTextField = "DisplayName";
             LanguagesForThisSiteDropdown.DataValueField = "Culture";
             LanguagesForThisSiteDropdown.DataBind();
