@@ -37,7 +37,7 @@ namespace GatherContent.API.Models
         public bool Overdue { get; set; }
 
         [JsonProperty("created_at")]
-        public DateType CreateAt { get; set; }
+        public DateType CreatedAt { get; set; }
 
         [JsonProperty("updated_at")]
         public DateType UpdatedAt { get; set; }

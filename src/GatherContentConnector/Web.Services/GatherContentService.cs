@@ -134,7 +134,7 @@ namespace GatherContentConnector.Web.Services
                         items = items.OrderBy(itm => DateTime.Parse(itm.UpdatedAt.Date)).ToList();
                         break;
                     case "CreatedAt":
-                        items = items.OrderBy(itm => DateTime.Parse(itm.CreateAt.Date)).ToList();
+                        items = items.OrderBy(itm => DateTime.Parse(itm.CreatedAt.Date)).ToList();
                         break;
                     case "Name":
                         items = items.OrderBy(itm => itm.Name).ToList();
