@@ -414,9 +414,7 @@ namespace GatherContentConnector.Impl.Importers
                 }
                 else if (controlInstance.GetType() == typeof(LayoutControl))
                 {
-                    var regex = Constants.LayoutPlaceholderLabelPattern;
-
-                    MatchCollection matches = Regex.Matches(item.Properties.Where(pro => pro.Name.Equals("Layout")).First().Value, regex, RegexOptions.Compiled | RegexOptions.IgnoreCase);
+                    MatchCollection matches = Regex.Matches(item.Properties.Where(pro => pro.Name.Equals("Layout")).First().Value, Constants.LayoutPlaceholderLabelPattern, RegexOptions.Compiled | RegexOptions.IgnoreCase);
                     if (matches.Count > 0)
                     {
                         var i = 0;
